@@ -1,0 +1,22 @@
+using UnityEngine;
+
+
+public class GUICallbackIncrementLevelPointer : GUICallbackBase, IDescriptable
+{
+	/// <summary>
+	/// The amount to increment by
+	/// </summary>
+	public int step;
+	
+
+	public string Description
+	{
+		get { return "Increment level pointer by " + step; }
+	}
+
+	public override void OnCallback(Component sender, string name)
+	{
+		// Passes step unchanged to the level selection manager.
+		LevelSelectionManager.instance.UpdateImages(step);
+	}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+
+/// <summary>
+/// This class is for setting the values of string GUI Variables.
+/// It is preferred to use this class instead of GUICallbackSetVar directly because it works with the MenuBuilder
+/// </summary>
+public class GUICallbackSetStringVar : GUICallbackSetVar<string, GUIVariableString>
+{
+}
