@@ -1,0 +1,30 @@
+// The example's scenes: what a person made in the editor, built in code. Each holds only what the
+// game's jobs need; art is a blank placeholder with a name and a size.
+using UnityEngine;
+
+public static partial class Scenes {
+    /// <summary>The race levels that the game's code names; one builder serves them all.</summary>
+    public static readonly string[] RaceLevels = { "Town", "ChinaTown", "TownReverse", "SkyCity", "Country" };
+
+    public static void RegisterAll() {
+        Simulation.RegisterScene("Main", MainMenu);
+        Simulation.RegisterScene("LevelSelection", LevelSelection);
+        Simulation.RegisterScene("CharacterSelection", CharacterSelection);
+        Simulation.RegisterScene("IntermediaryLoadingLevel", IntermediaryLoadingLevel);
+        Simulation.RegisterScene("NetworkTest", NetworkTest);
+        Simulation.RegisterScene("Level_test", LevelTest);
+        foreach (string level in RaceLevels) Simulation.RegisterScene(level, Race);
+    }
+
+    /// <summary>A new object of the scene with these components.</summary>
+    public static GameObject Make(string name, Transform parent = null, params System.Type[] components) {
+        var go = new GameObject(name, components);
+        if (parent != null) go.transform.parent = parent;
+        return go;
+    }
+
+    /// <summary>A blank placeholder texture.</summary>
+    public static Texture2D Texture(string name, int width = 64, int height = 64) {
+        return new Texture2D(width, height) { name = name };
+    }
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A control made of several entries that can each describe themselves.
+/// </summary>
+public interface GUIIDescriptableList
+{
+    GUIIDescriptable GetDescriptable(int index);
+}

@@ -1,0 +1,25 @@
+// Helpers for the tests: every test starts the player anew, with the example's scenes registered and
+// PlayerPrefs in a folder of its own.
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+public static class Game {
+    /// <summary>A new start of the player on this scene.</summary>
+    public static void Start(string scene) {
+        Simulation.Reset();
+        Simulation.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId);
+        if (Directory.Exists(Simulation.DataPath)) Directory.Delete(Simulation.DataPath, true);
+        Scenes.RegisterAll();
+        Simulation.LoadScene(scene);
+        Simulation.Step();
+    }
+
+    /// <summary>Plays script lines as the example does.</summary>
+    public static void Play(params string[] lines) {
+        foreach (string line in lines) Program.Run(Program.Split(line));
+    }
+}
