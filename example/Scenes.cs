@@ -16,6 +16,14 @@ public static partial class Scenes {
         foreach (string level in RaceLevels) Simulation.RegisterScene(level, Race);
     }
 
+    // Parts of scenes that other files of the example add.
+    /// <summary>Rails, ramps, forks, boosts, coins, obstacles and fights on the race track.</summary>
+    static partial void AddTrackFeatures(GameObject track);
+    /// <summary>Race level scenery and HUD effects (AnimateTexture, MaterialSelector, DynamicGauge).</summary>
+    static partial void AddRaceScenery(GameObject level);
+    /// <summary>Screen placement of the Main menu's texts (adjustScreenSize).</summary>
+    static partial void AddMainScenery();
+
     /// <summary>A new object of the scene with these components.</summary>
     public static GameObject Make(string name, Transform parent = null, params System.Type[] components) {
         var go = new GameObject(name, components);
