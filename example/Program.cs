@@ -12,6 +12,8 @@ public static class Program {
             Console.Error.WriteLine("usage: dotnet run --project example -- SCENE [SCRIPT]");
             return 2;
         }
+        // A fixed seed: a script plays the same way each time (the AI racers decide by Random).
+        UnityEngine.Random.seed = 7;
         Scenes.RegisterAll();
         Simulation.LoadScene(args[0]);
         Simulation.Step();
@@ -74,6 +76,14 @@ public static class Program {
                 Simulation.Step();
                 break;
             }
+            case "host": Simulation.AddHost(w[1], int.Parse(w[2]), int.Parse(w[3])); break;
+            case "peer":
+                if (w[1] == "join") Simulation.AddPeer();
+                else if (w[1] == "leave") Simulation.DropPeer();
+                else if (!Simulation.PeerRPC(w[2], w[3], w.Skip(4).Cast<object>().ToArray())) Console.WriteLine("no network view on " + w[2]);
+                Simulation.Step();
+                if (NetworkManager.instance) Console.WriteLine("players: " + NetworkManager.instance.connectedPlayers);
+                break;
             case "show": foreach (string s in Show()) Console.WriteLine(s); break;
             case "quit": return false;
             default: Console.WriteLine("unknown command: " + w[0]); break;
@@ -85,8 +95,10 @@ public static class Program {
     public static List<string> Show() {
         var lines = new List<string> { "level: " + Application.loadedLevelName };
         foreach (GUIText t in UnityEngine.Object.FindObjectsOfType<GUIText>())
-            if (t.enabled) lines.Add("  text \"" + t.text + "\" color " + t.color);
+            if (t.enabled) lines.Add("  text \"" + t.text + "\" color " + t.color + " at " + Simulation.Px(t.GetScreenRect()) + " size " + t.fontSize);
         lines.AddRange(Simulation.Describe().Select(s => "  " + s));
+        lines.AddRange(Simulation.DescribeRendering().Select(s => "  " + s));
+        lines.AddRange(Scenes.RaceStatus().Select(s => "  " + s));
         return lines;
     }
 }

@@ -7,6 +7,7 @@ public static partial class Scenes {
     public static readonly string[] RaceLevels = { "Town", "ChinaTown", "TownReverse", "SkyCity", "Country" };
 
     public static void RegisterAll() {
+        Simulation.RegisterScene("Splash", Splash);
         Simulation.RegisterScene("Main", MainMenu);
         Simulation.RegisterScene("LevelSelection", LevelSelection);
         Simulation.RegisterScene("CharacterSelection", CharacterSelection);

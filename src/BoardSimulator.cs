@@ -740,7 +740,7 @@ public class BoardSimulator : MonoBehaviour
 	}
 	
 
-	void OldFixedUpdate () 
+	void FixedUpdate () 
 	{
 		prevPrevPosition = prevPosition;
 		prevPosition = transform.position;

@@ -248,6 +248,8 @@ public class NetworkManager : MonoBehaviour {
 	
 	[RPC]
 	public void ChangeLevelRPC(string level) {
+		if (NetworkSceneController.instance != null)
+			NetworkSceneController.instance.ChangeImage(level);
 		GlobalInformation.SelectedLevel = level;
 	}
     

@@ -93,11 +93,11 @@ public class NetworkSceneController : MonoBehaviour {
 				}
 				
 				if(leftArrowButton.Draw()){
-					pointer = pointer+1 > levelButtons.Length? 0 : pointer+1;
+					pointer = pointer+1 >= levelButtons.Length? 0 : pointer+1;
 					SetupUsedStuff();
 				}
 				if(rightArrowButton.Draw()){
-					pointer = pointer-1 < 0? levelButtons.Length : pointer-1;
+					pointer = pointer-1 < 0? levelButtons.Length-1 : pointer-1;
 					SetupUsedStuff();
 				}
 			}
@@ -122,6 +122,7 @@ public class NetworkSceneController : MonoBehaviour {
 		// Slot n sits n·offsetX from the button's original x, so slot 1 is already offset.
 		button.image.position.x = button.image.originalPosition.x + offsetX*position;
 		button.text.position.x = button.text.originalPosition.x + offsetX*position;
+		button.Init();
 	}
 	
 	public void SetupUsedStuff(){

@@ -13,7 +13,11 @@ public class Object {
     internal bool m_destroyed;
     [NonSerialized] string m_name;
 
-    public string name { get { return m_name; } set { m_name = value; } }
+    // A component's name is its game object's, as in Unity.
+    public string name {
+        get { return this is Component c && c.m_gameObject != null ? c.m_gameObject.name : m_name; }
+        set { if (this is Component c && c.m_gameObject != null) c.m_gameObject.name = value; else m_name = value; }
+    }
     public int GetInstanceID() { return m_id; }
     internal Object ShallowCopy() {
         var copy = (Object)MemberwiseClone();
@@ -53,7 +57,10 @@ public class Object {
                 foreach (Component c in go.m_components)
                     if (type.IsInstanceOfType(c)) found.Add(c);
             }
-        return found.ToArray();
+        // As in Unity, the array is of the type asked for, so `(Track[])FindObjectsOfType(typeof(Track))` works.
+        Array typed = Array.CreateInstance(type, found.Count);
+        for (int i = 0; i < found.Count; i++) typed.SetValue(found[i], i);
+        return (Object[])typed;
     }
     public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
     public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }

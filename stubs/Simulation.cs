@@ -61,6 +61,8 @@ public static partial class Simulation {
 
     /// <summary>Forgets the whole scene and every setting, as a new start of the player.</summary>
     public static void Reset() {
+        // The old scene's objects are gone: references kept in static fields compare equal to null.
+        foreach (GameObject g in s_objects) { g.m_destroyed = true; foreach (Component c in g.m_components) c.m_destroyed = true; }
         s_objects.Clear(); s_awake.Clear(); s_started.Clear(); s_coroutines.Clear(); s_timers.Clear();
         s_destroy.Clear(); s_scenes.Clear(); s_sceneOrder.Clear(); s_resources.Clear(); Log.Clear();
         s_pendingLevel = null; s_loading = null; FrameCount = 0;
@@ -223,6 +225,7 @@ public static partial class Simulation {
             Messages.Send(t.owner, t.method, null, false);
         }
         RunCoroutines(false);
+        ForEachLive("FixedUpdate");
         StepPhysics();
 
         ForEachLive("Update");

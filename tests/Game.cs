@@ -8,11 +8,11 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 public static class Game {
-    /// <summary>A new start of the player on this scene.</summary>
-    public static void Start(string scene) {
+    /// <summary>A new start of the player on this scene (keepData: with the PlayerPrefs of the last run).</summary>
+    public static void Start(string scene, bool keepData = false) {
         Simulation.Reset();
         Simulation.DataPath = Path.Combine(Path.GetTempPath(), "game-tests-" + System.Environment.ProcessId);
-        if (Directory.Exists(Simulation.DataPath)) Directory.Delete(Simulation.DataPath, true);
+        if (!keepData && Directory.Exists(Simulation.DataPath)) Directory.Delete(Simulation.DataPath, true);
         Scenes.RegisterAll();
         Simulation.LoadScene(scene);
         Simulation.Step();
