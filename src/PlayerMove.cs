@@ -2966,6 +2966,7 @@ public class PlayerMove : MonoBehaviour {
             endGame.Value = true;
 
         SkateGameManager.Instance.CharEndedRace(this);
+        SkateGameManager.Instance.NotifyEndMatch(this);
         matchEnded = true;
     }
 

@@ -100,7 +100,9 @@ public class RaceTests {
         Assert.True(player.endGame.Value);
         Assert.InRange(GlobalInformation.LastRacePosition, 0, 2);
         Assert.Equal(m.racers.OrderBy(r => r.name), GlobalInformation.positionInTrack.OrderBy(r => r.name));
+        float finished = m.raceTime;
         Game.Play("wait 5");
+        Assert.Equal(finished, m.raceTime);
         Vector3 orbit = Camera.main.transform.position - player.transform.position;
         Assert.InRange(new Vector2(orbit.x, orbit.z).magnitude, 1.5f, 2.5f);
     }
