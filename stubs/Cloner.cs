@@ -32,7 +32,6 @@ internal static class Cloner {
             foreach (Component c in from.m_components.Where(c => !c.m_destroyed)) {
                 var n = (Component)Activator.CreateInstance(c.GetType(), true);
                 n.m_gameObject = to;
-                n.name = to.name;
                 to.m_components.Add(n);
                 map[c] = n;
                 pairs.Add(new KeyValuePair<Component, Component>(c, n));
@@ -52,7 +51,6 @@ internal static class Cloner {
         }
         var root = (GameObject)map[source];
         root.name = source.name + "(Clone)";
-        foreach (Component c in root.m_components) c.name = root.name;
         if (position.HasValue) root.transform.localPosition = position.Value;
         if (rotation.HasValue) root.transform.localRotation = rotation.Value;
         Simulation.AwakenHierarchy(root);

@@ -122,7 +122,6 @@ public sealed class GameObject : Object {
     internal Component AddComponentInternal(Type type, bool awake) {
         var c = (Component)Activator.CreateInstance(type);
         c.m_gameObject = this;
-        c.name = name;
         m_components.Add(c);
         foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
             if (r.m_Type0 != null && GetComponent(r.m_Type0) == null) AddComponent(r.m_Type0);
