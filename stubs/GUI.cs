@@ -257,7 +257,7 @@ internal static class IMGUI {
         s_flex.Clear(); s_flexNext.Clear(); s_content.Clear(); s_contentNext.Clear();
     }
 
-    static Vector2 MouseGUI() { return new Vector2(Simulation.s_mouse.x, Screen.height - Simulation.s_mouse.y); }
+    static Vector2 MouseGUI() { return new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y); }
 
     /// <summary>Starts a frame's pass: a press picks the topmost control under the pointer in what the
     /// last frame showed; a release over that same control makes it the one clicked in this pass.</summary>
@@ -266,9 +266,9 @@ internal static class IMGUI {
         s_drawn = new List<GUIDrawn>();
         s_lastMouse = s_mouse;
         s_mouse = MouseGUI();
-        if (Simulation.s_buttonsDown[0]) { s_hot = TopmostAt(s_mouse); s_dragScroll = s_dragWindow = null; }
+        if (Input.GetMouseButtonDown(0)) { s_hot = TopmostAt(s_mouse); s_dragScroll = s_dragWindow = null; }
         s_clicked = null;
-        if (Simulation.s_buttonsUp[0]) {
+        if (Input.GetMouseButtonUp(0)) {
             var under = TopmostAt(s_mouse);
             if (under != null && under.Equals(s_hot)) s_clicked = under;
             s_hot = null;
@@ -281,7 +281,7 @@ internal static class IMGUI {
         s_fresh = true;
         s_last = s_drawn;
         s_clicked = null;
-        if (!Simulation.s_buttons[0]) s_dragScroll = s_dragWindow = null;
+        if (!Input.GetMouseButton(0)) s_dragScroll = s_dragWindow = null;
         (s_flex, s_flexNext) = (s_flexNext, s_flex); s_flexNext.Clear();
         (s_content, s_contentNext) = (s_contentNext, s_content); s_contentNext.Clear();
     }
@@ -367,8 +367,8 @@ internal static class IMGUI {
         State st = Sync();
         var key = (st.owner, st.scrolls++);
         Rect screen = Intersect(ToScreen(st, position), Top(st)?.screen);
-        if (s_dragScroll == null && Simulation.s_buttonsDown[0] && screen.Contains(s_mouse)) s_dragScroll = key;
-        else if (s_dragScroll.Equals(key) && Simulation.s_buttons[0])
+        if (s_dragScroll == null && Input.GetMouseButtonDown(0) && screen.Contains(s_mouse)) s_dragScroll = key;
+        else if (s_dragScroll.Equals(key) && Input.GetMouseButton(0))
             scroll -= (Vector2)st.matrix.inverse.MultiplyVector(s_mouse - s_lastMouse);
         scroll.x = Mathf.Clamp(scroll.x, 0, Mathf.Max(0, viewSize.x - position.width));
         scroll.y = Mathf.Clamp(scroll.y, 0, Mathf.Max(0, viewSize.y - position.height));
@@ -498,8 +498,8 @@ internal static class IMGUI {
         if (w == null) { Debug.LogError("GUI Error: DragWindow can only be called within a window function"); return; }
         // The clip of the window itself is the innermost "window" clip on the stack.
         Clip clip = st.clips.LastOrDefault(c => c.kind == "window");
-        if (s_dragWindow == null && Simulation.s_buttonsDown[0] && clip?.screen != null && clip.screen.Value.Contains(s_mouse)) s_dragWindow = w.key;
-        else if (s_dragWindow.Equals(w.key) && Simulation.s_buttons[0])
+        if (s_dragWindow == null && Input.GetMouseButtonDown(0) && clip?.screen != null && clip.screen.Value.Contains(s_mouse)) s_dragWindow = w.key;
+        else if (s_dragWindow.Equals(w.key) && Input.GetMouseButton(0))
             w.rect.position += (Vector2)st.matrix.inverse.MultiplyVector(s_mouse - s_lastMouse);
     }
 

@@ -50,10 +50,18 @@ public struct Touch {
 public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
 
 public static class Input {
-    public static Vector3 mousePosition { get { return Simulation.s_mouse; } }
-    public static bool GetMouseButton(int button) { return Simulation.s_buttons[button]; }
-    public static bool GetMouseButtonDown(int button) { return Simulation.s_buttonsDown[button]; }
-    public static bool GetMouseButtonUp(int button) { return Simulation.s_buttonsUp[button]; }
+    // On a touch device the first touch also plays the mouse, as Unity does.
+    static bool Touching(int button, params TouchPhase[] phases) {
+        return button == 0 && Simulation.s_touches.Count > 0 && phases.Contains(Simulation.s_touches.Values.First().phase);
+    }
+    public static Vector3 mousePosition {
+        get { return Simulation.s_touches.Count > 0 ? (Vector3)Simulation.s_touches.Values.First().position : Simulation.s_mouse; }
+    }
+    public static bool GetMouseButton(int button) {
+        return Simulation.s_buttons[button] || Touching(button, TouchPhase.Began, TouchPhase.Moved, TouchPhase.Stationary);
+    }
+    public static bool GetMouseButtonDown(int button) { return Simulation.s_buttonsDown[button] || Touching(button, TouchPhase.Began); }
+    public static bool GetMouseButtonUp(int button) { return Simulation.s_buttonsUp[button] || Touching(button, TouchPhase.Ended, TouchPhase.Canceled); }
     public static bool GetKey(KeyCode key) { return Simulation.s_keys.Contains(key); }
     public static bool GetKeyDown(KeyCode key) { return Simulation.s_keysDown.Contains(key); }
     public static bool GetKeyUp(KeyCode key) { return Simulation.s_keysUp.Contains(key); }
