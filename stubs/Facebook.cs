@@ -55,7 +55,7 @@ public class SA_Singleton<T> : EventDispatcher where T : MonoBehaviour {
 public enum FacebookProfileImageSize { square, small, normal, large }
 
 public class FacebookUserInfo {
-    public string id, name, first_name, username;
+    public string id;
     public void LoadProfileImage(FacebookProfileImageSize size) {
         Debug.Log("Facebook plug-in: profile image (" + size + ") of user " + id + " requested");
     }
@@ -95,7 +95,7 @@ public class SPFacebook : SA_Singleton<SPFacebook> {
     public void LoadUserData() {
         Print("load user data");
         if (!m_loggedIn) { dispatch("user_data_failed_to_load"); return; }
-        m_user = new FacebookUserInfo { id = "0", name = "Placeholder Player", first_name = "Placeholder", username = "placeholder" };
+        m_user = new FacebookUserInfo { id = "0" };
         dispatch("user_data_loaded");
     }
 

@@ -12,7 +12,6 @@ namespace UnityEngine {
 public class GUIContent {
     public string text;
     public Texture image;
-    public GUIContent() { }
     public GUIContent(string text) { this.text = text; }
     public GUIContent(Texture image) { this.image = image; }
     public static GUIContent none { get { return new GUIContent(""); } }
@@ -30,7 +29,6 @@ public class RectOffset {
 [Serializable]
 public class GUIStyleState {
     public Texture2D background { get; set; }
-    public Color textColor { get; set; } = Color.white;
 }
 
 [Serializable]
@@ -43,13 +41,8 @@ public class GUIStyle {
     public float fixedWidth { get; set; }
     public float fixedHeight { get; set; }
     public RectOffset padding { get; set; } = new RectOffset();
-    public GUIStyleState normal { get { return m_normal; } set { m_normal = value; } }
+    public GUIStyleState normal { get { return m_normal; } }
     public GUIStyle() { }
-    public GUIStyle(GUIStyle other) {
-        name = other.name; fontSize = other.fontSize; fixedWidth = other.fixedWidth; fixedHeight = other.fixedHeight;
-        padding = new RectOffset(other.padding.left, other.padding.right, other.padding.top, other.padding.bottom);
-        normal.background = other.normal.background; normal.textColor = other.normal.textColor;
-    }
 
     /// <summary>Size of the content in this style: every character is half the font size wide and every
     /// line the font size high; an image adds its pixel size beside the text; the padding goes around;
@@ -68,7 +61,6 @@ public class GUIStyle {
         return new Vector2(fixedWidth > 0 ? fixedWidth : w, fixedHeight > 0 ? fixedHeight : h);
     }
 
-    public static GUIStyle none { get { return new GUIStyle(); } }
     public override string ToString() { return name; }
 }
 

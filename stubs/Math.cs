@@ -24,16 +24,12 @@ namespace UnityEngine
         }
 
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
-        public static Vector2 one { get { return new Vector2(1f, 1f); } }
 
         public static float Distance(Vector2 a, Vector2 b) { return (a - b).magnitude; }
-        public static float Dot(Vector2 a, Vector2 b) { return a.x * b.x + a.y * b.y; }
 
         public static Vector2 operator +(Vector2 a, Vector2 b) { return new Vector2(a.x + b.x, a.y + b.y); }
         public static Vector2 operator -(Vector2 a, Vector2 b) { return new Vector2(a.x - b.x, a.y - b.y); }
-        public static Vector2 operator -(Vector2 a) { return new Vector2(-a.x, -a.y); }
         public static Vector2 operator *(Vector2 a, float d) { return new Vector2(a.x * d, a.y * d); }
-        public static Vector2 operator *(float d, Vector2 a) { return new Vector2(a.x * d, a.y * d); }
         public static Vector2 operator /(Vector2 a, float d) { return new Vector2(a.x / d, a.y / d); }
         public static bool operator ==(Vector2 a, Vector2 b) { return (a - b).sqrMagnitude < 9.99999944e-11f; }
         public static bool operator !=(Vector2 a, Vector2 b) { return !(a == b); }
@@ -70,16 +66,6 @@ namespace UnityEngine
                     default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
                 }
             }
-            set
-            {
-                switch (index)
-                {
-                    case 0: x = value; break;
-                    case 1: y = value; break;
-                    case 2: z = value; break;
-                    default: throw new IndexOutOfRangeException("Invalid Vector3 index!");
-                }
-            }
         }
 
         public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
@@ -95,11 +81,8 @@ namespace UnityEngine
         public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
         public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
         public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-        public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
         public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
-        public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
         public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-        public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
 
         public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
         public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
@@ -121,29 +104,6 @@ namespace UnityEngine
             float dist = diff.magnitude;
             if (dist <= maxDistanceDelta || dist == 0f) return target;
             return current + diff / dist * maxDistanceDelta;
-        }
-
-        public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
-
-        public static float Angle(Vector3 from, Vector3 to)
-        {
-            float denom = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-            if (denom < 1e-15f) return 0f;
-            float d = Mathf.Clamp(Dot(from, to) / denom, -1f, 1f);
-            return (float)Math.Acos(d) * Mathf.Rad2Deg;
-        }
-
-        public static Vector3 Project(Vector3 vector, Vector3 onNormal)
-        {
-            float sqr = Dot(onNormal, onNormal);
-            if (sqr < Mathf.Epsilon) return zero;
-            return onNormal * (Dot(vector, onNormal) / sqr);
-        }
-
-        public static Vector3 ClampMagnitude(Vector3 vector, float maxLength)
-        {
-            if (vector.sqrMagnitude > maxLength * maxLength) return vector.normalized * maxLength;
-            return vector;
         }
 
         public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
@@ -334,13 +294,6 @@ namespace UnityEngine
                 wb = (float)(Math.Sin(t * theta) / sin);
             }
             return Normalized(new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb));
-        }
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
-            return Normalized(new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t));
         }
 
         public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta)
@@ -539,71 +492,24 @@ namespace UnityEngine
         public static int Abs(int value) { return Math.Abs(value); }
 
         public static float Clamp(float value, float min, float max) { return value < min ? min : (value > max ? max : value); }
-        public static int Clamp(int value, int min, int max) { return value < min ? min : (value > max ? max : value); }
         public static float Clamp01(float value) { return value < 0f ? 0f : (value > 1f ? 1f : value); }
 
         public static float Cos(float f) { return (float)Math.Cos(f); }
         public static float Sin(float f) { return (float)Math.Sin(f); }
-        public static float Tan(float f) { return (float)Math.Tan(f); }
-        public static float Atan2(float y, float x) { return (float)Math.Atan2(y, x); }
-        public static float Acos(float f) { return (float)Math.Acos(f); }
-        public static float Asin(float f) { return (float)Math.Asin(f); }
         public static float Sqrt(float f) { return (float)Math.Sqrt(f); }
-        public static float Pow(float f, float p) { return (float)Math.Pow(f, p); }
 
         public static float Min(float a, float b) { return a < b ? a : b; }
         public static int Min(int a, int b) { return a < b ? a : b; }
         public static float Max(float a, float b) { return a > b ? a : b; }
         public static int Max(int a, int b) { return a > b ? a : b; }
 
-        public static float Min(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-
-        public static int Min(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] < m) m = values[i];
-            return m;
-        }
-
-        public static float Max(params float[] values)
-        {
-            if (values.Length == 0) return 0f;
-            float m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
-
-        public static int Max(params int[] values)
-        {
-            if (values.Length == 0) return 0;
-            int m = values[0];
-            for (int i = 1; i < values.Length; i++) if (values[i] > m) m = values[i];
-            return m;
-        }
-
         public static float Floor(float f) { return (float)Math.Floor(f); }
         public static float Ceil(float f) { return (float)Math.Ceiling(f); }
-        public static float Round(float f) { return (float)Math.Round(f); }
-        public static int FloorToInt(float f) { return (int)Math.Floor(f); }
-        public static int CeilToInt(float f) { return (int)Math.Ceiling(f); }
         public static int RoundToInt(float f) { return (int)Math.Round(f); }
 
         public static float Sign(float f) { return f >= 0f ? 1f : -1f; }
 
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
-
-        public static float InverseLerp(float a, float b, float value)
-        {
-            if (a == b) return 0f;
-            return Clamp01((value - a) / (b - a));
-        }
 
         public static float MoveTowards(float current, float target, float maxDelta)
         {
@@ -624,21 +530,6 @@ namespace UnityEngine
             float d = Repeat(target - current, 360f);
             if (d > 180f) d -= 360f;
             return d;
-        }
-
-        public static float LerpAngle(float a, float b, float t)
-        {
-            return a + DeltaAngle(a, b) * Clamp01(t);
-        }
-
-        public static bool Approximately(float a, float b)
-        {
-            return Math.Abs(b - a) < Math.Max(1e-6f * Math.Max(Math.Abs(a), Math.Abs(b)), Epsilon * 8f);
-        }
-
-        public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime)
-        {
-            return SmoothDampCore(current, target, ref currentVelocity, smoothTime, Infinity, Time.deltaTime);
         }
 
         public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime)
@@ -685,15 +576,14 @@ namespace UnityEngine
         public float width { get { return m_Width; } set { m_Width = value; } }
         public float height { get { return m_Height; } set { m_Height = value; } }
 
-        public float xMin { get { return m_X; } set { float old = xMax; m_X = value; m_Width = old - m_X; } }
-        public float yMin { get { return m_Y; } set { float old = yMax; m_Y = value; m_Height = old - m_Y; } }
-        public float xMax { get { return m_X + m_Width; } set { m_Width = value - m_X; } }
-        public float yMax { get { return m_Y + m_Height; } set { m_Height = value - m_Y; } }
+        public float xMin { get { return m_X; } }
+        public float yMin { get { return m_Y; } }
+        public float xMax { get { return m_X + m_Width; } }
+        public float yMax { get { return m_Y + m_Height; } }
 
         public Vector2 center
         {
             get { return new Vector2(m_X + m_Width / 2f, m_Y + m_Height / 2f); }
-            set { m_X = value.x - m_Width / 2f; m_Y = value.y - m_Height / 2f; }
         }
 
         public Vector2 position
@@ -705,7 +595,6 @@ namespace UnityEngine
         public Vector2 size
         {
             get { return new Vector2(m_Width, m_Height); }
-            set { m_Width = value.x; m_Height = value.y; }
         }
 
         public void Set(float left, float top, float width, float height)
@@ -721,11 +610,6 @@ namespace UnityEngine
         public bool Contains(Vector3 point)
         {
             return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-        }
-
-        public bool Overlaps(Rect other)
-        {
-            return other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
         }
 
         public static bool operator ==(Rect a, Rect b)
@@ -757,25 +641,6 @@ namespace UnityEngine
         public static Color green { get { return new Color(0f, 1f, 0f, 1f); } }
         public static Color red { get { return new Color(1f, 0f, 0f, 1f); } }
         public static Color white { get { return new Color(1f, 1f, 1f, 1f); } }
-        public static Color yellow { get { return new Color(1f, 0.92f, 0.016f, 1f); } }
-        public static Color clear { get { return new Color(0f, 0f, 0f, 0f); } }
-        public static Color gray { get { return new Color(0.5f, 0.5f, 0.5f, 1f); } }
-
-        public static Color Lerp(Color a, Color b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            return new Color(a.r + (b.r - a.r) * t, a.g + (b.g - a.g) * t, a.b + (b.b - a.b) * t, a.a + (b.a - a.a) * t);
-        }
-
-        public static Color operator *(Color c, float f) { return new Color(c.r * f, c.g * f, c.b * f, c.a * f); }
-        public static Color operator *(Color x, Color y) { return new Color(x.r * y.r, x.g * y.g, x.b * y.b, x.a * y.a); }
-
-        public static bool operator ==(Color x, Color y)
-        {
-            float dr = x.r - y.r, dg = x.g - y.g, db = x.b - y.b, da = x.a - y.a;
-            return dr * dr + dg * dg + db * db + da * da < 9.99999944e-11f;
-        }
-        public static bool operator !=(Color x, Color y) { return !(x == y); }
 
         public override bool Equals(object other)
         {
@@ -799,22 +664,14 @@ namespace UnityEngine
             m_Extents = size * 0.5f;
         }
 
-        public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-        public Vector3 size { get { return m_Extents * 2f; } set { m_Extents = value * 0.5f; } }
-        public Vector3 extents { get { return m_Extents; } set { m_Extents = value; } }
-        public Vector3 min { get { return m_Center - m_Extents; } set { SetMinMax(value, max); } }
-        public Vector3 max { get { return m_Center + m_Extents; } set { SetMinMax(min, value); } }
+        public Vector3 size { get { return m_Extents * 2f; } }
+        public Vector3 min { get { return m_Center - m_Extents; } }
+        public Vector3 max { get { return m_Center + m_Extents; } }
 
         private void SetMinMax(Vector3 mn, Vector3 mx)
         {
             m_Extents = (mx - mn) * 0.5f;
             m_Center = mn + m_Extents;
-        }
-
-        public bool Contains(Vector3 point)
-        {
-            Vector3 mn = min, mx = max;
-            return point.x >= mn.x && point.x <= mx.x && point.y >= mn.y && point.y <= mx.y && point.z >= mn.z && point.z <= mx.z;
         }
 
         public bool Intersects(Bounds other)
@@ -870,8 +727,8 @@ namespace UnityEngine
             m_Direction = direction.normalized;
         }
 
-        public Vector3 origin { get { return m_Origin; } set { m_Origin = value; } }
-        public Vector3 direction { get { return m_Direction; } set { m_Direction = value.normalized; } }
+        public Vector3 origin { get { return m_Origin; } }
+        public Vector3 direction { get { return m_Direction; } }
 
         public Vector3 GetPoint(float distance) { return m_Origin + m_Direction * distance; }
 
@@ -897,18 +754,6 @@ namespace UnityEngine
         {
             if (max <= min) return min;
             return s_Rng.Next(min, max);
-        }
-
-        public static Vector3 insideUnitSphere
-        {
-            get
-            {
-                while (true)
-                {
-                    Vector3 p = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-                    if (p.sqrMagnitude <= 1f) return p;
-                }
-            }
         }
     }
 }

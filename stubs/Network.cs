@@ -16,8 +16,6 @@ public enum NetworkDisconnection { LostConnection = 20, Disconnected = 19 }
 public struct NetworkPlayer {
     internal int m_index;
     internal NetworkPlayer(int index) { m_index = index; }
-    public static bool operator ==(NetworkPlayer a, NetworkPlayer b) { return a.m_index == b.m_index; }
-    public static bool operator !=(NetworkPlayer a, NetworkPlayer b) { return a.m_index != b.m_index; }
     public override bool Equals(object o) { return o is NetworkPlayer p && p.m_index == m_index; }
     public override int GetHashCode() { return m_index; }
     public override string ToString() { return m_index.ToString(); }
@@ -50,7 +48,7 @@ public class NetworkView : Behaviour {
         bool here = mode == RPCMode.All || mode == RPCMode.AllBuffered || (mode == RPCMode.Server && Network.isServer);
         bool toOthers = mode != RPCMode.Server || Network.isClient;
         if (mode == RPCMode.AllBuffered || mode == RPCMode.OthersBuffered)
-            Network.s_buffer.Add(new Network.Buffered { view = this, group = group, call = call });
+            Network.s_buffer.Add(new Network.Buffered { group = group, call = call });
         if (toOthers && Network.s_connections.Count > 0 && !Network.s_sendingDisabled.Contains(group))
             Simulation.SentRPCs.Add(call + " to " + mode);
         if (here) Invoke(name, args);
@@ -75,7 +73,7 @@ public class NetworkView : Behaviour {
 }
 
 public static class Network {
-    internal class Buffered { public NetworkView view; public int group; public string call; }
+    internal class Buffered { public int group; public string call; }
 
     internal static bool s_server, s_client, s_queueRunning = true, s_closing;
     internal static int s_me, s_maxConnections, s_levelPrefix, s_spawnOwner;

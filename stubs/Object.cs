@@ -18,7 +18,6 @@ public class Object {
         get { return this is Component c && c.m_gameObject != null ? c.m_gameObject.name : m_name; }
         set { if (this is Component c && c.m_gameObject != null) c.m_gameObject.name = value; else m_name = value; }
     }
-    public int GetInstanceID() { return m_id; }
     internal Object ShallowCopy() {
         var copy = (Object)MemberwiseClone();
         copy.m_id = ++s_nextId;
@@ -40,8 +39,7 @@ public class Object {
     public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
         return Cloner.Clone(original, position, rotation);
     }
-    public static void Destroy(Object obj) { Simulation.DestroyLater(obj, 0f); }
-    public static void Destroy(Object obj, float t) { Simulation.DestroyLater(obj, t); }
+    public static void Destroy(Object obj) { Simulation.DestroyLater(obj); }
     public static void DestroyImmediate(Object obj) { Simulation.DestroyNow(obj); }
     public static void DontDestroyOnLoad(Object target) {
         GameObject go = target as GameObject ?? (target as Component)?.gameObject;
@@ -73,7 +71,6 @@ public sealed class GameObject : Object {
     internal bool m_prefab;
     string m_tag = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
     public GameObject(string name) : this(name, true) { }
     internal GameObject(string name, bool withTransform) {
         this.name = name;
@@ -115,10 +112,6 @@ public sealed class GameObject : Object {
 
     public Component AddComponent(Type componentType) { return AddComponentInternal(componentType, true); }
     public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
-    public Component AddComponent(string className) {
-        Type t = Simulation.FindType(className);
-        return t == null ? null : AddComponent(t);
-    }
     internal Component AddComponentInternal(Type type, bool awake) {
         var c = (Component)Activator.CreateInstance(type);
         c.m_gameObject = this;
@@ -131,9 +124,6 @@ public sealed class GameObject : Object {
 
     public Component GetComponent(Type type) { return m_components.FirstOrDefault(c => !c.m_destroyed && type.IsInstanceOfType(c)); }
     public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
-    public Component GetComponent(string type) {
-        return m_components.FirstOrDefault(c => !c.m_destroyed && c.GetType().Name == type);
-    }
     public Component[] GetComponents(Type type) { return m_components.Where(c => !c.m_destroyed && type.IsInstanceOfType(c)).ToArray(); }
     public T[] GetComponents<T>() { return GetComponents(typeof(T)).Cast<T>().ToArray(); }
     public Component GetComponentInChildren(Type type) {
@@ -152,9 +142,7 @@ public sealed class GameObject : Object {
     public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren(typeof(T)).Cast<T>().ToArray(); }
     public T[] GetComponentsInChildren<T>(bool includeInactive) { return GetComponentsInChildren(typeof(T), includeInactive).Cast<T>().ToArray(); }
 
-    public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
     public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
-    public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
     public void SendMessage(string methodName, object value, SendMessageOptions options) {
         bool received = false;
         foreach (Component c in m_components.ToList())
@@ -163,20 +151,12 @@ public sealed class GameObject : Object {
         if (!received && options == SendMessageOptions.RequireReceiver)
             Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }
-    public void BroadcastMessage(string methodName, SendMessageOptions options) {
-        foreach (Transform t in transform.Hierarchy().ToList())
-            if (t.gameObject.activeInHierarchy) t.gameObject.SendMessage(methodName, null, SendMessageOptions.DontRequireReceiver);
-    }
 
     public Renderer renderer { get { return GetComponent<Renderer>(); } }
     public Collider collider { get { return GetComponent<Collider>(); } }
     public Animation animation { get { return GetComponent<Animation>(); } }
     public Rigidbody rigidbody { get { return GetComponent<Rigidbody>(); } }
     public NetworkView networkView { get { return GetComponent<NetworkView>(); } }
-    public AudioSource audio { get { return GetComponent<AudioSource>(); } }
-    public Camera camera { get { return GetComponent<Camera>(); } }
-    public GUIText guiText { get { return GetComponent<GUIText>(); } }
-    public GUITexture guiTexture { get { return GetComponent<GUITexture>(); } }
 
     public static GameObject Find(string name) {
         if (name.Contains('/')) {
@@ -191,7 +171,6 @@ public sealed class GameObject : Object {
         return Simulation.SceneObjects().FirstOrDefault(g => g.name == name && g.activeInHierarchy);
     }
     public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
-    public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
     public static GameObject[] FindGameObjectsWithTag(string tag) {
         return Simulation.SceneObjects().Where(g => g.tag == tag && g.activeInHierarchy).ToArray();
     }
@@ -202,35 +181,22 @@ public class Component : Object {
 
     public GameObject gameObject { get { return m_gameObject; } }
     public Transform transform { get { return m_gameObject.transform; } }
-    public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+    public string tag { get { return m_gameObject.tag; } }
     public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
 
     public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
     public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-    public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-    public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
-    public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
     public Component GetComponentInChildren(Type t) { return m_gameObject.GetComponentInChildren(t); }
     public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-    public Component[] GetComponentsInChildren(Type t) { return m_gameObject.GetComponentsInChildren(t); }
     public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
-    public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
-    public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
     public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
-    public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
-    public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-    public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
 
     public Renderer renderer { get { return m_gameObject.renderer; } }
     public Collider collider { get { return m_gameObject.collider; } }
     public Animation animation { get { return m_gameObject.animation; } }
     public Rigidbody rigidbody { get { return m_gameObject.rigidbody; } }
     public NetworkView networkView { get { return m_gameObject.networkView; } }
-    public AudioSource audio { get { return m_gameObject.audio; } }
-    public Camera camera { get { return m_gameObject.camera; } }
-    public GUIText guiText { get { return m_gameObject.guiText; } }
-    public GUITexture guiTexture { get { return m_gameObject.guiTexture; } }
 
     /// <summary>Engine components advance their own state here once a frame (animation time, ...).</summary>
     internal virtual void EngineUpdate() { }
@@ -251,21 +217,13 @@ public class Behaviour : Component {
 }
 
 public class MonoBehaviour : Behaviour {
-    public bool useGUILayout { get; set; } = true;
-
     public Coroutine StartCoroutine(IEnumerator routine) { return Simulation.StartCoroutine(this, routine); }
     public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
     public Coroutine StartCoroutine(string methodName, object value) {
         object r = Messages.Invoke(this, methodName, value);
         return r is IEnumerator e ? StartCoroutine(e) : null;
     }
-    public void StopAllCoroutines() { Simulation.StopCoroutines(this); }
-    public void Invoke(string methodName, float time) { Simulation.AddTimer(this, methodName, time, -1f); }
-    public void InvokeRepeating(string methodName, float time, float repeatRate) { Simulation.AddTimer(this, methodName, time, repeatRate); }
-    public void CancelInvoke() { Simulation.CancelTimers(this, null); }
-    public void CancelInvoke(string methodName) { Simulation.CancelTimers(this, methodName); }
-    public bool IsInvoking(string methodName) { return Simulation.IsInvoking(this, methodName); }
-    public static void print(object message) { Debug.Log(message); }
+    public void Invoke(string methodName, float time) { Simulation.AddTimer(this, methodName, time); }
 }
 
 public class ScriptableObject : Object {

@@ -2,7 +2,6 @@
 // messages and raycasts, without a physics engine. Every collider is the world box around its
 // BoxCollider (center and size through the transform); each frame the overlapping pairs get their
 // messages and Physics.Raycast tests the boxes.
-using System;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -44,20 +43,16 @@ public class BoxCollider : Collider {
 
 public class Rigidbody : Component {
     public bool isKinematic { get; set; }
-    public bool useGravity { get; set; } = true;
 }
 
 public class Collision {
     public Collider collider { get; internal set; }
-    public GameObject gameObject { get { return collider.gameObject; } }
-    public Transform transform { get { return collider.transform; } }
 }
 
 public struct RaycastHit {
     public Collider collider { get; internal set; }
     public float distance { get; internal set; }
     public Vector3 point { get; internal set; }
-    public Transform transform { get { return collider != null ? collider.transform : null; } }
 }
 
 public struct LayerMask {

@@ -14,7 +14,6 @@ public static class Time {
     public static float timeScale { get; set; } = 1f;
     public static float fixedDeltaTime { get; set; } = 0.02f;
     public static float realtimeSinceStartup { get; private set; }
-    public static int frameCount { get { return Simulation.FrameCount; } }
 
     internal static void Advance(float dt) {
         deltaTime = dt * timeScale;
@@ -40,11 +39,8 @@ public enum KeyCode {
 public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
 public struct Touch {
-    public int fingerId { get; internal set; }
     public Vector2 position { get; internal set; }
-    public Vector2 deltaPosition { get; internal set; }
     public TouchPhase phase { get; internal set; }
-    public int tapCount { get { return 1; } }
 }
 
 public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
@@ -64,7 +60,6 @@ public static class Input {
     public static bool GetMouseButtonUp(int button) { return Simulation.s_buttonsUp[button] || Touching(button, TouchPhase.Ended, TouchPhase.Canceled); }
     public static bool GetKey(KeyCode key) { return Simulation.s_keys.Contains(key); }
     public static bool GetKeyDown(KeyCode key) { return Simulation.s_keysDown.Contains(key); }
-    public static bool GetKeyUp(KeyCode key) { return Simulation.s_keysUp.Contains(key); }
     public static bool GetButton(string buttonName) {
         return buttonName == "Jump" ? GetKey(KeyCode.Space) : buttonName == "Fire1" && GetMouseButton(0);
     }
@@ -77,7 +72,6 @@ public static class Input {
     }
     public static int touchCount { get { return Simulation.s_touches.Count; } }
     public static Touch[] touches { get { return Simulation.s_touches.Values.ToArray(); } }
-    public static Touch GetTouch(int index) { return touches[index]; }
     public static Vector3 acceleration { get { return Simulation.s_acceleration; } }
     public static DeviceOrientation deviceOrientation { get { return Simulation.s_orientation; } }
 }
@@ -86,8 +80,8 @@ public static partial class Simulation {
     internal static Vector3 s_mouse;
     internal static readonly bool[] s_buttons = new bool[3], s_buttonsDown = new bool[3], s_buttonsUp = new bool[3];
     static readonly bool[] s_pendingDown = new bool[3], s_pendingUp = new bool[3];
-    internal static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>(), s_keysUp = new HashSet<KeyCode>();
-    static readonly HashSet<KeyCode> s_pendingKeysDown = new HashSet<KeyCode>(), s_pendingKeysUp = new HashSet<KeyCode>();
+    internal static readonly HashSet<KeyCode> s_keys = new HashSet<KeyCode>(), s_keysDown = new HashSet<KeyCode>();
+    static readonly HashSet<KeyCode> s_pendingKeysDown = new HashSet<KeyCode>();
     internal static readonly SortedDictionary<int, Touch> s_touches = new SortedDictionary<int, Touch>();
     internal static Vector3 s_acceleration = new Vector3(0, 0, -1);
     internal static DeviceOrientation s_orientation = DeviceOrientation.LandscapeLeft;
@@ -101,13 +95,13 @@ public static partial class Simulation {
         (down ? s_pendingDown : s_pendingUp)[button] = true;
     }
     public static void SetKey(KeyCode key, bool down) {
-        if (down ? s_keys.Add(key) : s_keys.Remove(key)) (down ? s_pendingKeysDown : s_pendingKeysUp).Add(key);
+        if (!down) s_keys.Remove(key);
+        else if (s_keys.Add(key)) s_pendingKeysDown.Add(key);
     }
     /// <summary>Sets touch ID at a position and phase; an ended or cancelled touch goes after one frame.</summary>
     public static void SetTouch(int id, float x, float y, TouchPhase phase) {
         var pos = new Vector2(x, y);
-        Vector2 delta = s_touches.TryGetValue(id, out Touch old) ? pos - old.position : Vector2.zero;
-        s_touches[id] = new Touch { fingerId = id, position = pos, deltaPosition = delta, phase = phase };
+        s_touches[id] = new Touch { position = pos, phase = phase };
     }
     public static void SetTilt(Vector3 acceleration) { s_acceleration = acceleration; }
     public static void SetOrientation(DeviceOrientation orientation) { s_orientation = orientation; }
@@ -119,20 +113,19 @@ public static partial class Simulation {
             s_pendingDown[i] = s_pendingUp[i] = false;
         }
         s_keysDown.Clear(); s_keysDown.UnionWith(s_pendingKeysDown); s_pendingKeysDown.Clear();
-        s_keysUp.Clear(); s_keysUp.UnionWith(s_pendingKeysUp); s_pendingKeysUp.Clear();
     }
 
     static void EndInputFrame() {
         foreach (var t in s_touches.ToList()) {
             if (t.Value.phase == TouchPhase.Ended || t.Value.phase == TouchPhase.Canceled) s_touches.Remove(t.Key);
-            else s_touches[t.Key] = new Touch { fingerId = t.Key, position = t.Value.position, phase = TouchPhase.Stationary };
+            else s_touches[t.Key] = new Touch { position = t.Value.position, phase = TouchPhase.Stationary };
         }
     }
 
     static void ResetInput() {
         s_mouse = Vector3.zero;
         for (int i = 0; i < 3; i++) s_buttons[i] = s_buttonsDown[i] = s_buttonsUp[i] = s_pendingDown[i] = s_pendingUp[i] = false;
-        s_keys.Clear(); s_keysDown.Clear(); s_keysUp.Clear(); s_pendingKeysDown.Clear(); s_pendingKeysUp.Clear();
+        s_keys.Clear(); s_keysDown.Clear(); s_pendingKeysDown.Clear();
         s_touches.Clear(); s_acceleration = new Vector3(0, 0, -1); s_orientation = DeviceOrientation.LandscapeLeft;
     }
 
@@ -156,7 +149,6 @@ public static class Application {
     public static AsyncOperation LoadLevelAsync(string levelName) { return Simulation.RequestLevelAsync(levelName); }
     public static bool isLoadingLevel { get { return Simulation.IsLoadingLevel; } }
     public static string loadedLevelName { get { return s_loadedLevelName; } }
-    public static int loadedLevel { get { return s_loadedLevel; } }
     public static string persistentDataPath {
         get { Directory.CreateDirectory(Simulation.DataPath); return Simulation.DataPath; }
     }
@@ -218,7 +210,6 @@ public class TextAsset : Object {
 }
 
 public static class Resources {
-    public static Object Load(string path) { return Load<Object>(path); }
     public static T Load<T>(string path) where T : Object {
         Object asset = Simulation.FindResource(path);
         if (asset == null && typeof(T).IsAssignableFrom(typeof(TextAsset))) {
@@ -240,11 +231,9 @@ public static class Debug {
         Console.WriteLine(line);
     }
     public static void Log(object message) { Write(message == null ? "Null" : message.ToString()); }
-    public static void Log(object message, Object context) { Log(message); }
     public static void LogWarning(object message) { Write("Warning: " + message); }
     public static void LogWarning(object message, Object context) { LogWarning(message); }
     public static void LogError(object message) { Write("Error: " + message); }
-    public static void LogError(object message, Object context) { LogError(message); }
     public static void LogException(Exception exception) { Write("Exception: " + exception); }
     public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) {
         Simulation.DebugLines.Add(new KeyValuePair<Vector3, Vector3>(start, end));

@@ -25,7 +25,7 @@ public static partial class Simulation {
     static string s_pendingLevel;
     static AsyncOperation s_loading;
 
-    class Timer { public MonoBehaviour owner; public string method; public float due, repeat; }
+    class Timer { public MonoBehaviour owner; public string method; public float due; }
 
     /// <summary>Every line that Debug wrote, in order.</summary>
     public static readonly List<string> Log = new List<string>();
@@ -82,7 +82,6 @@ public static partial class Simulation {
     // ---- objects ------------------------------------------------------------------------------
 
     internal static void Register(GameObject go) { s_objects.Add(go); }
-    internal static IEnumerable<GameObject> AllObjects() { return s_objects.ToList(); }
     /// <summary>Objects of the scene (not prefabs, not destroyed).</summary>
     internal static IEnumerable<GameObject> SceneObjects() {
         return s_objects.Where(g => !g.m_destroyed && !g.transform.root.gameObject.m_prefab).ToList();
@@ -123,8 +122,8 @@ public static partial class Simulation {
         }
     }
 
-    internal static void DestroyLater(Object obj, float delay) {
-        if (obj) s_destroy.Add(new KeyValuePair<Object, float>(obj, Time.time + delay));
+    internal static void DestroyLater(Object obj) {
+        if (obj) s_destroy.Add(new KeyValuePair<Object, float>(obj, Time.time));
     }
 
     internal static void DestroyNow(Object obj) {
@@ -151,17 +150,9 @@ public static partial class Simulation {
             if (b.EnabledRaw) Messages.Send(b, "OnDisable", null, false);
             Messages.Send(b, "OnDestroy", null, false);
         }
-        if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelTimers(mb, null); }
+        if (c is MonoBehaviour mb) { StopCoroutines(mb); CancelTimers(mb); }
         c.m_destroyed = true;
         s_awake.Remove(c); s_started.Remove(c);
-    }
-
-    internal static Type FindType(string name) {
-        foreach (var asm in AppDomain.CurrentDomain.GetAssemblies()) {
-            Type t = asm.GetType(name) ?? asm.GetType("UnityEngine." + name);
-            if (t != null && typeof(Component).IsAssignableFrom(t)) return t;
-        }
-        return null;
     }
 
     // ---- coroutines and timers ----------------------------------------------------------------
@@ -198,14 +189,11 @@ public static partial class Simulation {
 
     internal static void StopCoroutines(MonoBehaviour owner) { s_coroutines.RemoveAll(c => c.m_owner == owner); }
 
-    internal static void AddTimer(MonoBehaviour owner, string method, float delay, float repeat) {
-        s_timers.Add(new Timer { owner = owner, method = method, due = Time.time + delay, repeat = repeat });
+    internal static void AddTimer(MonoBehaviour owner, string method, float delay) {
+        s_timers.Add(new Timer { owner = owner, method = method, due = Time.time + delay });
     }
-    internal static void CancelTimers(MonoBehaviour owner, string method) {
-        s_timers.RemoveAll(t => t.owner == owner && (method == null || t.method == method));
-    }
-    internal static bool IsInvoking(MonoBehaviour owner, string method) {
-        return s_timers.Any(t => t.owner == owner && t.method == method);
+    internal static void CancelTimers(MonoBehaviour owner) {
+        s_timers.RemoveAll(t => t.owner == owner);
     }
 
     // ---- the frame ----------------------------------------------------------------------------
@@ -221,7 +209,7 @@ public static partial class Simulation {
 
         foreach (Timer t in s_timers.Where(t => Time.time >= t.due).ToList()) {
             if (!t.owner || !t.owner.gameObject.activeInHierarchy) continue;
-            if (t.repeat > 0) t.due += t.repeat; else s_timers.Remove(t);
+            s_timers.Remove(t);
             Messages.Send(t.owner, t.method, null, false);
         }
         RunCoroutines(false);

@@ -19,7 +19,6 @@ public class Texture2D : Texture {
         m_pixels = new Color[width * height];
     }
     public Texture2D(int width, int height, TextureFormat format, bool mipmap) : this(width, height) { }
-    public Color GetPixel(int x, int y) { return m_pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
     public void SetPixel(int x, int y, Color color) {
         if (x >= 0 && y >= 0 && x < width && y < height) m_pixels[y * width + x] = color;
     }
@@ -34,7 +33,6 @@ public class Texture2D : Texture {
 public class Sprite : Object {
     public Rect rect { get; set; }
     public Texture2D texture { get; set; }
-    public static Sprite Create(Texture2D texture, Rect rect) { return new Sprite { texture = texture, rect = rect, name = texture.name }; }
 }
 
 public class Shader : Object {

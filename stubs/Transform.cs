@@ -40,10 +40,6 @@ public class Transform : Component, IEnumerable {
         return t;
     }
     public Transform FindChild(string name) { return Find(name); }
-    public bool IsChildOf(Transform other) {
-        for (Transform t = this; t != null; t = t.m_parent) if (t == other) return true;
-        return false;
-    }
     public IEnumerator GetEnumerator() { return new List<Transform>(m_children).GetEnumerator(); }
 
     /// <summary>This transform and all below it, depth first.</summary>
@@ -56,10 +52,6 @@ public class Transform : Component, IEnumerable {
     public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
     public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
     public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
-    public Vector3 localEulerAngles {
-        get { return m_localRotation.eulerAngles; }
-        set { m_localRotation = Quaternion.Euler(value); }
-    }
 
     public Matrix4x4 localToWorldMatrix {
         get {
@@ -79,7 +71,6 @@ public class Transform : Component, IEnumerable {
     }
     public Vector3 eulerAngles {
         get { return rotation.eulerAngles; }
-        set { rotation = Quaternion.Euler(value); }
     }
     public Vector3 lossyScale {
         get {
@@ -93,19 +84,16 @@ public class Transform : Component, IEnumerable {
         get { return rotation * Vector3.forward; }
         set { rotation = Quaternion.LookRotation(value); }
     }
-    public Vector3 right { get { return rotation * Vector3.right; } set { rotation = Quaternion.FromToRotation(Vector3.right, value); } }
-    public Vector3 up { get { return rotation * Vector3.up; } set { rotation = Quaternion.FromToRotation(Vector3.up, value); } }
+    public Vector3 right { get { return rotation * Vector3.right; } }
 
     public Vector3 TransformPoint(Vector3 position) { return localToWorldMatrix.MultiplyPoint3x4(position); }
     public Vector3 InverseTransformPoint(Vector3 position) { return worldToLocalMatrix.MultiplyPoint3x4(position); }
     public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-    public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
     public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
     public void Translate(Vector3 translation, Space relativeTo) {
         position += relativeTo == Space.Self ? TransformDirection(translation) : translation;
     }
-    public void Rotate(Vector3 eulerAngles) { Rotate(eulerAngles.x, eulerAngles.y, eulerAngles.z); }
     public void Rotate(float xAngle, float yAngle, float zAngle) {
         localRotation = localRotation * Quaternion.Euler(xAngle, yAngle, zAngle);
     }
@@ -115,12 +103,6 @@ public class Transform : Component, IEnumerable {
         else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
     }
     public void RotateAround(Vector3 axis, float angle) { Rotate(axis, angle, Space.World); }
-    public void RotateAround(Vector3 point, Vector3 axis, float angle) {
-        Quaternion q = Quaternion.AngleAxis(angle, axis);
-        position = point + q * (position - point);
-        rotation = q * rotation;
-    }
-    public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
     public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
     public void LookAt(Vector3 worldPosition, Vector3 worldUp) {
         Vector3 d = worldPosition - position;
