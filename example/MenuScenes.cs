@@ -24,13 +24,13 @@ public static partial class Scenes {
     }
 
     /// <summary>A variable is an asset: one instance for every scene, made on first use.</summary>
-    static T Variable<T, V>(string name, V defaultValue) where T : GUIVariableBase<V> {
+    static T Variable<T, V>(string name, V defaultValue, bool persistent = true) where T : GUIVariableBase<V> {
         T v = Resources.Load<T>("GUIVariables/" + name);
         if (v == null) {
             v = ScriptableObject.CreateInstance<T>();
             v.name = name;
             v.m_defaultValue = defaultValue;
-            v.m_persistent = true;
+            v.m_persistent = persistent;
             Simulation.AddResource("GUIVariables/" + name, v);
         }
         return v;
@@ -152,11 +152,12 @@ public static partial class Scenes {
         AddMainScenery();
     }
 
-    static void ModeChoice(string text, bool singleplayer, Vector3 position) {
-        GameObject go = Make(text, null, typeof(GUIText), typeof(BoxCollider), typeof(ClickToChangeGamemode));
+    static GameObject ModeChoice(string text, bool singleplayer, Vector3 position, Transform parent = null) {
+        GameObject go = Make(text, parent, typeof(GUIText), typeof(BoxCollider), typeof(ClickToChangeGamemode));
         go.transform.position = position;
         go.GetComponent<GUIText>().text = text;
         go.GetComponent<ClickToChangeGamemode>().singleplayer = singleplayer;
+        return go;
     }
 
     // ---- LevelSelection -----------------------------------------------------------------------

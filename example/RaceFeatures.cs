@@ -155,13 +155,6 @@ public static partial class Scenes {
             return Simulation.MarkPrefab(go);
         }
 
-        static Spline Path(string name, Transform parent, IList<Vector3> points) {
-            GameObject go = Make(name, parent, typeof(Spline));
-            for (int i = 0; i < points.Count; i++)
-                Make("Node " + i, go.transform, typeof(SplineNode)).transform.position = points[i];
-            return go.GetComponent<Spline>();
-        }
-
         static void Rail(string name, string tag, Spline lane, float d, float side) {
             GameObject rail = Trigger(name, tag, lane, d + 12.5f, new Vector3(2f, 3f, 45f), 1f, typeof(TrackGrind));
             rail.GetComponent<TrackGrind>().splineToGoBackTo = lane;

@@ -51,10 +51,17 @@ public static partial class Scenes {
 
     /// <summary>A lane: a straight spline along +z at this x, with a node every 50 units.</summary>
     static Spline Lane(GameObject track, string name, float x) {
-        GameObject lane = Make(name, track.transform, typeof(Spline));
-        for (int i = 0; i <= TrackLength / 50f; i++)
-            Make("Node" + i, lane.transform, typeof(SplineNode)).transform.position = new Vector3(x, 0, i * 50f);
-        return lane.GetComponent<Spline>();
+        var points = new List<Vector3>();
+        for (int i = 0; i <= TrackLength / 50f; i++) points.Add(new Vector3(x, 0, i * 50f));
+        return Path(name, track.transform, points);
+    }
+
+    /// <summary>A spline with a node at each point.</summary>
+    static Spline Path(string name, Transform parent, IList<Vector3> points) {
+        GameObject go = Make(name, parent, typeof(Spline));
+        for (int i = 0; i < points.Count; i++)
+            Make("Node" + i, go.transform, typeof(SplineNode)).transform.position = points[i];
+        return go.GetComponent<Spline>();
     }
 
     static void Minigame() {
@@ -200,15 +207,7 @@ public static partial class Scenes {
     static GameObject Particles(string name) { return Simulation.MarkPrefab(Make(name, null, typeof(ParticleSystem))); }
 
     /// <summary>A race-only bool variable asset, one per name.</summary>
-    static GUIVariableBool Flag(string name) {
-        GUIVariableBool v = Resources.Load<GUIVariableBool>("GUIVariables/" + name);
-        if (v == null) {
-            v = ScriptableObject.CreateInstance<GUIVariableBool>();
-            v.name = name;
-            Simulation.AddResource("GUIVariables/" + name, v);
-        }
-        return v;
-    }
+    static GUIVariableBool Flag(string name) { return Variable<GUIVariableBool, bool>(name, false, false); }
 
     /// <summary>
     /// What a race shows on the screen besides the GUI (for `show`): each racer's lane, distance,

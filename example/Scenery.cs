@@ -26,11 +26,7 @@ public static partial class Scenes {
     }
 
     static void PortraitChoice(GameObject view, string text, bool singleplayer, float y) {
-        GameObject go = Make(text, view.transform, typeof(GUIText), typeof(BoxCollider), typeof(ClickToChangeGamemode));
-        go.transform.position = new Vector3(0.5f, y, 0);
-        go.GetComponent<GUIText>().text = text;
-        go.GetComponent<ClickToChangeGamemode>().singleplayer = singleplayer;
-        Placed(go, 20, new Vector2(-65, 10));
+        Placed(ModeChoice(text, singleplayer, new Vector3(0.5f, y, 0), view.transform), 20, new Vector2(-65, 10));
     }
 
     static void Placed(GameObject go, int fontSize, Vector2 pixelOffset) {
