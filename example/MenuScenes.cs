@@ -41,7 +41,7 @@ public static partial class Scenes {
     static void Splash() {
         Make("Splash", null, typeof(LoadSceneTimed)).GetComponent<LoadSceneTimed>().sceneName = "Main";
         Make("SceneList", null, typeof(GUISceneList)).GetComponent<GUISceneList>().scenesToLoad =
-            new[] { "Main", "Level_test", "NetworkTest" };
+            new[] { "Main", "Level_test", "NetworkTest", "AnimationTest" };
     }
 
     // ---- Main ---------------------------------------------------------------------------------

@@ -99,6 +99,7 @@ public static class Program {
         lines.AddRange(Simulation.Describe().Select(s => "  " + s));
         lines.AddRange(Simulation.DescribeRendering().Select(s => "  " + s));
         lines.AddRange(Scenes.RaceStatus().Select(s => "  " + s));
+        lines.AddRange(Scenes.ToolStatus().Select(s => "  " + s));
         return lines;
     }
 }

@@ -47,6 +47,7 @@ public static partial class Scenes {
 
         AddTrackFeatures(track);
         AddRaceScenery(level);
+        AddRaceTools(track);
     }
 
     /// <summary>A lane: a straight spline along +z at this x, with a node every 50 units.</summary>

@@ -14,6 +14,7 @@ public static partial class Scenes {
         Simulation.RegisterScene("IntermediaryLoadingLevel", IntermediaryLoadingLevel);
         Simulation.RegisterScene("NetworkTest", NetworkTest);
         Simulation.RegisterScene("Level_test", LevelTest);
+        Simulation.RegisterScene("AnimationTest", AnimationTest);
         foreach (string level in RaceLevels) Simulation.RegisterScene(level, Race);
     }
 
@@ -24,6 +25,8 @@ public static partial class Scenes {
     static partial void AddRaceScenery(GameObject level);
     /// <summary>Screen placement of the Main menu's texts (adjustScreenSize).</summary>
     static partial void AddMainScenery();
+    /// <summary>Race level tools (SplineTester on the centre lane).</summary>
+    static partial void AddRaceTools(GameObject track);
 
     /// <summary>A new object of the scene with these components.</summary>
     public static GameObject Make(string name, Transform parent = null, params System.Type[] components) {

@@ -74,20 +74,12 @@ public class UtilityTests {
 
     [Fact]
     public void AlignerPutsItsObjectAtAScreenFractionAndScalesItOnce() {
-        Transform logo = null;
-        Scene(() => {
-            GameObject cam = Scenes.Make("Camera", null, typeof(Camera));
-            cam.transform.position = new Vector3(1, 2, -10);
-            cam.GetComponent<Camera>().orthographic = true;
-            logo = Scenes.Make("Logo", null, typeof(Aligner)).transform;
-            logo.position = new Vector3(0, 0, 3);
-            var aligner = logo.GetComponent<Aligner>();
-            aligner.cam = cam.GetComponent<Camera>(); aligner.position = new Vector2(0.25f, 0.75f); aligner.scale = 2;
-        }, 1280, 720);
-        Simulation.Run(0.1f);
-        // Half the view is 5 units high and 5 * 16/9 wide; a quarter of the screen is half of that off centre.
-        Near(new Vector3(1 - 2.5f * 16 / 9f, 2 + 2.5f, 3), logo.position);
-        Near(new Vector3(2, 2, 2), logo.localScale);
+        Game.Start("AnimationTest");
+        Game.Play("wait 0.1");
+        Transform logo = GameObject.Find("Logo").transform;
+        // The camera at (0, 1, -10) sees 1.5 units above its centre and 1.5 * 4/3 beside it; 0.85 of the screen is 0.7 of that off centre.
+        Near(new Vector3(0.7f * 2, 1 + 0.7f * 1.5f, 0), logo.position);
+        Near(new Vector3(0.5f, 0.5f, 0.5f), logo.localScale);
     }
 
     // ---- 34: effects ------------------------------------------------------------------------------
@@ -149,42 +141,31 @@ public class UtilityTests {
 
     [Fact]
     public void AnimationTesterChainsFamiliesFallsBackToRunAndOffersAButtonPerClip() {
-        Animation anim = null;
-        Transform board = null, hand = null;
-        AnimationTester tester = null;
-        Scene(() => {
-            GameObject rider = Scenes.Make("Rider", null, typeof(Animation), typeof(AnimationTester));
-            anim = rider.GetComponent<Animation>();
-            var clips = new Dictionary<string, AnimationClip>();
-            foreach (var (name, length) in new[] { ("Idle", 1f), ("Run", 0.5f), ("Jump", 0.6f) })
-                anim.AddClip(clips[name] = new AnimationClip { name = name, length = length }, name);
-            hand = Scenes.Make("Hand", rider.transform).transform;
-            hand.position = new Vector3(1, 2, 3);
-            board = Scenes.Make("Board").transform;
-            tester = rider.GetComponent<AnimationTester>();
-            tester.animList = new List<string>();
-            tester.attachObject = board.gameObject; tester.attachedToObject = hand.gameObject;
-            tester.families = new List<AnimationFamily> {
-                new AnimationFamily { thisAnim = clips["Run"], nextAnim = new[] { clips["Jump"] } },
-                new AnimationFamily { thisAnim = clips["Jump"], nextAnim = new[] { clips["Idle"], clips["Run"] } } };
-            Scenes.Make("Helper", null, typeof(AnimationFamilyHelper)).GetComponent<AnimationFamilyHelper>().tester = tester;
-        });
-        Simulation.Step();                                                  // Idle has no family: "Run"
-        Simulation.Step();
+        Game.Start("AnimationTest");
+        Animation anim = GameObject.Find("Kai").animation;
+        AnimationTester tester = anim.GetComponent<AnimationTester>();
+        Transform bone = GameObject.Find("Dummy_Skate_CNT").transform;
+        bone.position = new Vector3(1, 2, 3);
+        Game.Play("wait 0.1");                                              // Idle_Stand's family starts the run
+        Assert.True(anim.IsPlaying("Into_Run"));
+        Near(bone.position, GameObject.Find("Skate(Clone)").transform.position);
+        Assert.Equal(new[] { "Ollie_Into" }, tester.families.Where(f => f.random).Select(f => f.name));   // it goes on to four loops
+
+        Game.Play("wait 0.5");
+        Assert.True(anim.IsPlaying("Run"));
+        var buttons = Simulation.Drawn.Where(d => d.kind == "button").ToList();
+        Assert.Equal(tester.animList.Take(16), buttons.Select(b => b.text));   // a screen's worth of the list
+        Assert.Equal(new Rect(0, 50, 134, 50), buttons[1].rect);
+        Assert.Contains(Simulation.Drawn, d => d.kind == "label" && d.text == "Run" && d.rect == new Rect(512, 0, 150, 20));
+        Game.Play("click 67 343");                                          // the "HeelFlip" button
+        Assert.True(anim.IsPlaying("HeelFlip"));
+        Game.Play("wait 1");                                                // HeelFlip has no family: back to Run
         Assert.True(anim.IsPlaying("Run"));
         Assert.Contains(Simulation.Log, l => l.Contains("Next Animation Not Found"));
-        Assert.Equal(new[] { "Run", "Jump" }, tester.families.Select(f => f.name));
-        Assert.Equal(new[] { false, true }, tester.families.Select(f => f.random));
-        Near(hand.position, board.position);
 
-        Simulation.Run(0.7f);                                               // Run's 0.5 s pass: its family goes on to Jump
-        Assert.True(anim.IsPlaying("Jump"));
-        var buttons = Simulation.Drawn.Where(d => d.kind == "button").ToList();
-        Assert.Equal(new[] { "Idle", "Run", "Jump" }, buttons.Select(b => b.text));
-        Assert.Equal(new Rect(0, 50, 134, 50), buttons[1].rect);
-        Assert.Contains(Simulation.Drawn, d => d.kind == "label" && d.text == "Jump" && d.rect == new Rect(512, 0, 150, 20));
-        Game.Play("click 67 743");                                          // the "Idle" button
-        Assert.True(anim.IsPlaying("Idle"));
+        Game.Play("swipe 67 100 200 700", "swipe 67 100 200 700", "swipe 67 100 200 700", "swipe 67 100 200 700");
+        Assert.Equal(tester.animList.Skip(39), Simulation.Drawn.Where(d => d.kind == "button").Select(b => b.text));
+        Assert.True(anim.IsPlaying("Run"));                                 // scrolling clicks nothing
     }
 
     // ---- 36: editor drawing and spline tools ------------------------------------------------------
@@ -222,13 +203,13 @@ public class UtilityTests {
 
     [Fact]
     public void SplineTesterRidesItsSplineAndTrackFindsItsLanesByName() {
-        Transform marker = null;
+        Game.Start("Town");
+        Transform marker = GameObject.Find("SplineMarker").transform;       // a quarter along the centre lane
+        Near(new Vector3(0, 0, Scenes.TrackLength / 4), marker.position);
+        Near(Vector3.forward, marker.forward);
+
         Track track = null;
         Scene(() => {
-            var tester = Scenes.Make("Tester", null, typeof(SplineTester)).GetComponent<SplineTester>();
-            tester.spline = Spline("Path", null, Vector3.zero, new Vector3(10, 0, 0)).GetComponent<Spline>();
-            tester.go = (marker = Scenes.Make("Marker").transform).gameObject;
-            tester.perc = 0.25f;
             foreach (var (lane, x) in new[] { ("Spline2L", -2f), ("Spline2C", 0f), ("Spline2R", 2f) })
                 Spline(lane, null, new Vector3(x, 0, 0), new Vector3(x, 0, 50));
             track = Scenes.Make("Fork", null, typeof(Track)).GetComponent<Track>();
@@ -236,9 +217,6 @@ public class UtilityTests {
             track.inverted = true;
         });
         Simulation.Step();
-        Near(new Vector3(2.5f, 0, 0), marker.position);
-        Near(Vector3.right, marker.forward);
-
         Assert.Equal("Spline2R", track.mainTrackLeft.name);                // inverted swaps the lanes found
         Assert.Equal("Spline2L", track.mainTrackRight.name);
         Assert.Equal("Spline2L", track.GetClosestSplineToPos(new Vector3(-1.8f, 0, 20)).name);
