@@ -1,5 +1,5 @@
 // The board mode scene of the example: Level_test. A rider with BoardSimulator stands at the edge of
-// a ledge, beside a rail; TouchManager's page MAIN_GUI holds the touch controls (laid out on its
+// a ledge, beside a rock and a rail; TouchManager's page MAIN_GUI holds the touch controls (laid out on its
 // 1920 x 1080 reference, placed by fractions of the screen or flush with its borders); a
 // StrafeDetector reads the pointer and the tilt; a small switches window turns the debug panel and
 // the tilt mode on and off. BoardReport prints what the mode reports, as a player would see it.
@@ -28,6 +28,15 @@ public static partial class Scenes {
         end.transform.position = new Vector3(-5, 0.5f, 9);
         end.GetComponent<BoxCollider>().isTrigger = true;
         end.GetComponent<BoxCollider>().size = new Vector3(1, 1, 2);
+
+        // Behind the rider the ground reaches further right, so a left turn keeps the board's tail on
+        // it past 37 degrees; at about 46 degrees the board meets a rock on its left: a fall.
+        GameObject corner = Make("LedgeCorner", null, typeof(BoxCollider));
+        corner.transform.position = new Vector3(0.5f, -0.5f, -0.4f);
+        corner.GetComponent<BoxCollider>().size = new Vector3(0.5f, 1, 0.7f);
+        GameObject rock = Make("Rock", null, typeof(BoxCollider));
+        rock.tag = "Rock";
+        rock.transform.position = new Vector3(-0.96f, 0.5f, 0);
 
         // The rider; layer 8 is one that its ground rays ignore.
         GameObject rider = Make("Rider", null, typeof(BoxCollider), typeof(Rigidbody), typeof(BoardStatus), typeof(BoardSimulator));

@@ -577,10 +577,12 @@ public class BoardSimulator : MonoBehaviour
 				}
 			}
 			// Pause is allowed only after the intro countdown has fully finished (introDelay
-			// exactly 0).
+			// exactly 0). The pause button is a toggle: released, the board resumes.
 			if (pauseButt.isPressed && introDelay == 0f) {
 				pauseGame = true;
 				isUtilityPressed = true;
+			} else if (!pauseButt.isPressed) {
+				pauseGame = false;
 			}
 
 			// trick buttons
@@ -746,9 +748,8 @@ public class BoardSimulator : MonoBehaviour
 		prevPosition = transform.position;
 
 		// manage if in "fall" check 2 seconds before fadeout
-		if (status.fall) {
-			// Holding fall keeps resetting the delay, so the fade-out starts 2 s after fall is
-			// cleared.
+		if (status.fall && fallDelay == 0f && !fadeout) {
+			// The fade-out starts 2 s after the fall; the fall ends when it has faded out.
 			fallDelay = 2f;
 		}
 		if (fallDelay > 0f) {

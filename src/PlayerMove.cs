@@ -2991,7 +2991,7 @@ public class PlayerMove : MonoBehaviour {
         // and up by the gap it had, and then pitches back onto the track.
         if (lapTransitionMode) {
             //Timer used to interpolate cinematics
-            transitionCount += Time.fixedDeltaTime;
+            transitionCount += dt;
             // Phases only advance once the slerp has exactly reached its target rotation.
             if (rotationTarget == transform.rotation) {
 
@@ -3068,7 +3068,7 @@ public class PlayerMove : MonoBehaviour {
             // lerpValue reaches 1 after 0.75 s.
             float lerpValue = transitionCount / (transitionPhaseDuration / 4);
             transform.rotation = Quaternion.Slerp(rotationStart, rotationTarget, lerpValue);
-            transform.Translate(Vector3.forward * speed * Time.fixedDeltaTime);
+            transform.Translate(Vector3.forward * speed * dt);
 
             return;
 
@@ -3528,20 +3528,16 @@ public class PlayerMove : MonoBehaviour {
             }
 
             // Catch-up logic for computer riders. It is skipped while the player is in the lap
-            // cinematic, while this rider is invincible, and while it is falling.
+            // cinematic, while this rider is invincible, while it is falling, and while it is a lap
+            // ahead: then it keeps racing, but just doesn't follow the player.
             if(isAi && !thePlayer.TransitioningToLapStart() && !IsInvincible()
-                && !currentAnim.ToString().Contains("Fall")) {
+                && !currentAnim.ToString().Contains("Fall") && lap <= thePlayer.lap) {
                 if(thePlayer.lap!= lap) {
-                    // Condition to keep racing, but just don't follow the player
-                    if(lap > thePlayer.lap) {
-                        return;
-                    } else {
-                        // An AI a lap behind is only brought forward once the player is 30 units
-                        // into the new lap.
-                        if(thePlayer.position > 30.0f) {
-                            TeleportCharacterNearPlayer();
-                            lap = thePlayer.lap;
-                        }
+                    // An AI a lap behind is only brought forward once the player is 30 units
+                    // into the new lap.
+                    if(thePlayer.position > 30.0f) {
+                        TeleportCharacterNearPlayer();
+                        lap = thePlayer.lap;
                     }
                 }
                 

@@ -84,7 +84,7 @@ public class BoardTests {
     }
 
     [Fact]
-    public void PauseFadesTheControlsOutAndResetReloadsLevelTest() {
+    public void PauseFadesTheControlsOutASecondTapResumesAndResetReloadsLevelTest() {
         Ride();
         Assert.True(Drawn("BUTTON_PAUSE"));
         GameObject rider = GameObject.Find("Rider");
@@ -94,11 +94,26 @@ public class BoardTests {
         Game.Play("wait 0.5");
         Assert.False(Drawn("PauseOn") || Drawn("BUTTON_RESET"));
         Game.Play("click 998 742", "wait 0.5");
-        Assert.True(BoardSimulator.paused);      // nothing in the mode resumes
+        Assert.False(BoardSimulator.paused);
+        Assert.True(Drawn("BUTTON_PAD"));
         Game.Play("click 512 742");
         Assert.Equal("Level_test", Application.loadedLevelName);
         Assert.NotSame(rider, GameObject.Find("Rider"));
         Assert.NotNull(GameObject.Find("Snowboarder_INTRO"));
+    }
+
+    [Fact]
+    public void AFallFadesOutTwoSecondsLaterAndTheRiderComesBackWithThePad() {
+        Ride();
+        Game.Play("mouse 86 230", "press", "wait 1.5", "release");     // a hard left turn into the rock
+        Assert.True(Status.fall);
+        Assert.False(Button(Id.BUTTON_PAD).isActive);
+        Game.Play("wait 1.5");
+        Assert.True(Status.fall);
+        Game.Play("wait 2.5");                     // 2 s, the 1 s fade-out, then the fade-in
+        Assert.False(Status.fall);
+        Assert.False(BoardSimulator.paused);
+        Assert.True(Drawn("BUTTON_PAD"));
     }
 
     [Fact]

@@ -108,6 +108,21 @@ public class RaceTests {
     }
 
     [Fact]
+    public void TheLapCinematicTakesThreeSecondsAndARivalALapAheadRidesOn() {
+        SkateGameManager m = Race();
+        PlayerMove rival = m.racers[1];
+        Game.Play("wait 1");
+        rival.position = rival.spline.Length - 1f;
+        while (!rival.TransitioningToLapStart()) Simulation.Step();
+        float start = m.raceTime;
+        while (rival.TransitioningToLapStart()) Simulation.Step();
+        Assert.InRange(m.raceTime - start, 2.9f, 3.2f);
+        Assert.True(rival.lap > m.racers[0].lap);
+        Game.Play("wait 1");
+        Assert.True(rival.position > 10f);
+    }
+
+    [Fact]
     public void PositionsFollowLapThenDistance() {
         SkateGameManager m = Race();
         Game.Play("wait 2");
