@@ -1,12 +1,13 @@
 // The multiplayer lobby scene of the example: NetworkTest. The NetworkManager (kept across loads, with
 // the SkateGameManager prefab it spawns in the race), the lobby of positioned IMGUI elements, its
-// styles, and the server screen's level carousel (ServerScreenManager over GameLevels) with a leave
-// button (GUICallbackDespawn of "NetworkManager").
+// styles, its texts, and the server screen's level carousel (ServerScreenManager over GameLevels) with
+// a Start button (GUICallbackStartGame) and a leave button (GUICallbackDespawn of "NetworkManager").
 using System.Linq;
 using UnityEngine;
 
 public static partial class Scenes {
     static void NetworkTest() {
+        Make("Localization", null, typeof(Localization));
         var styles = Make("GUIStyleManager", null, typeof(GUIStyleManager)).GetComponent<GUIStyleManager>();
         styles.styles = new[] { new GUIStyle { name = "title", fontSize = 32 }, new GUIStyle { name = "text", fontSize = 20 } };
         styles.imageStyle = new GUIStyle();
@@ -48,6 +49,7 @@ public static partial class Scenes {
         next.step = 1;
         Button(window, "level.previous", previous, 322, 650, 80, 60);
         Button(window, "level.next", next, 622, 650, 80, 60);
+        Button(window, "level.play", window.AddComponent<GUICallbackStartGame>(), 722, 650, 120, 60);
         var leave = window.AddComponent<GUICallbackDespawn>();
         leave.tag = "NetworkManager";
         Button(window, "lobby.leave", leave, 864, 20, 140, 50);

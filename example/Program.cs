@@ -80,6 +80,7 @@ public static class Program {
             case "peer":
                 if (w[1] == "join") Simulation.AddPeer();
                 else if (w[1] == "leave") Simulation.DropPeer();
+                else if (w[1] == "instantiate") { if (!Simulation.PeerInstantiate(w[2])) Console.WriteLine("no peer, or no prefab named " + w[2]); }
                 else if (!Simulation.PeerRPC(w[2], w[3], w.Skip(4).Cast<object>().ToArray())) Console.WriteLine("no network view on " + w[2]);
                 Simulation.Step();
                 if (NetworkManager.instance) Console.WriteLine("players: " + NetworkManager.instance.connectedPlayers);

@@ -1,6 +1,6 @@
 // The race level scene of the example (every race level name builds it): a straight track of three
 // lanes tagged MainTrack, the SinglePlayerManager with the SkateGameManager prefab (racers, music,
-// camera), the InputManager, the grind minigame, the HalfPipe with its lap textures and a HUD window
+// camera, the InputManager that reads the manager every frame), the grind minigame, the HalfPipe with its lap textures and a HUD window
 // with the pause button.
 using System.Collections.Generic;
 using System.Linq;
@@ -34,7 +34,6 @@ public static partial class Scenes {
         halfPipe.initText = halfPipe.lap1Tex;
         Make("HalfPipeMesh", pipe.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>().sharedMaterial = new Material(Shader.Find("Diffuse"));
 
-        Make("InputManager", null, typeof(InputManager));
         var styles = Make("GUIStyleManager", null, typeof(GUIStyleManager)).GetComponent<GUIStyleManager>();
         styles.styles = new[] { new GUIStyle { name = "text", fontSize = 20 } };
         styles.imageStyle = new GUIStyle();
@@ -80,9 +79,9 @@ public static partial class Scenes {
                                      new Vector3(0.55f, 0.18f, 0), new Vector3(0.6f, 0.22f, 0) };
     }
 
-    /// <summary>The SkateGameManager prefab with its racers, music and camera (NetworkManager spawns it too).</summary>
+    /// <summary>The SkateGameManager prefab with its racers, music, camera and InputManager (NetworkManager spawns it too).</summary>
     public static GameObject SkateGameManagerPrefab() {
-        GameObject go = Make("SkateGameManager", null, typeof(SkateGameManager), typeof(AudioSource), typeof(NetworkView));
+        GameObject go = Make("SkateGameManager", null, typeof(SkateGameManager), typeof(InputManager), typeof(AudioSource), typeof(NetworkView));
         SkateGameManager manager = go.GetComponent<SkateGameManager>();
         manager.nLaps = 1;
         manager.randomPos = false;

@@ -169,11 +169,11 @@ public class NetworkManager : MonoBehaviour {
 
 
     /// <summary>
-    /// Each peer reports to the server that its level finished loading.
+    /// Each client reports to the server that its level finished loading.
     /// </summary>
     void OnLevelWasLoaded(int level)
     {
-        if (Network.isClient || Network.isServer)
+        if (Network.isClient)
         {
             networkView.RPC("OnLoadComplete", RPCMode.Server);
         }

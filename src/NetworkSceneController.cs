@@ -109,8 +109,9 @@ public class NetworkSceneController : MonoBehaviour {
 	}
 	
 	public void ChangeImage(string level){
-		// Acts only on a change, so repeated notifications don't redo the update.
-		if(GlobalInformation.SelectedLevel != level){
+		// Acts only on a change, so repeated notifications don't redo the update; a new lobby shows
+		// no map yet, so its first notification always does.
+		if(selectedImage == null || GlobalInformation.SelectedLevel != level){
 			levels.TryGetValue (level, out selectedImage);
 	        mapImage.SetImage(selectedImage);
 	        mapText.SetText(mapText.text + level);

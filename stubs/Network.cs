@@ -137,12 +137,17 @@ public static class Network {
 
     /// <summary>Instantiates here, the clone's network views being mine and in this group.</summary>
     public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group) {
-        s_spawnOwner = s_me;
+        return Instantiate(prefab, position, rotation, group, s_me);
+    }
+
+    /// <summary>Instantiates here, the clone's network views being this player's and in this group.</summary>
+    internal static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group, int owner) {
+        s_spawnOwner = owner;
         Object clone;
         try { clone = Object.Instantiate(prefab, position, rotation); } finally { s_spawnOwner = 0; }
         GameObject go = clone as GameObject ?? (clone as Component)?.gameObject;
         if (go != null) {
-            if (go.GetComponent<NetworkView>() == null) go.AddComponent<NetworkView>().m_owner = s_me;
+            if (go.GetComponent<NetworkView>() == null) go.AddComponent<NetworkView>().m_owner = owner;
             foreach (NetworkView v in go.GetComponentsInChildren<NetworkView>(true)) v.group = group;
         }
         return clone;
@@ -258,6 +263,18 @@ public static partial class Simulation {
         if (view == null || (!Network.isServer && !Network.isClient)) return false;
         Action call = () => { if (view) view.Invoke(method, args ?? new object[0]); };
         if (Network.isMessageQueueRunning) call(); else Network.s_incoming.Add(call);
+        return true;
+    }
+
+    /// <summary>A peer (the server, for a client; the last to join, for a server) network-instantiates
+    /// the prefab of this name that this process holds, at the origin: the clone is that peer's. Waits,
+    /// as an RPC does, while the message queue is stopped. False when there is no such prefab or peer.</summary>
+    public static bool PeerInstantiate(string prefabName) {
+        GameObject prefab = s_objects.LastOrDefault(g => g.m_prefab && !g.m_destroyed && g.name == prefabName);
+        if (prefab == null || Network.s_connections.Count == 0) return false;
+        int owner = Network.s_connections[Network.s_connections.Count - 1].m_index;
+        Action spawn = () => Network.Instantiate(prefab, Vector3.zero, Quaternion.identity, 0, owner);
+        if (Network.isMessageQueueRunning) spawn(); else Network.s_incoming.Add(spawn);
         return true;
     }
 

@@ -5,7 +5,7 @@ using Xunit;
 
 // Jobs 27-29: the NetworkTest lobby and the network race, with simulated peers and hosts. Screen
 // points: carousel slots at y 499 (x 256, 512, 768), arrows at x 82 and 942, Start (512, 307),
-// Exit (68, 721), the server screen's next button (662, 88) and leave button (934, 723).
+// Exit (68, 721), the server screen's next button (662, 88), Play (782, 88) and leave button (934, 723).
 public class NetworkTests : IDisposable {
     public NetworkTests() { GlobalInformation.SelectedLevel = string.Empty; GlobalInformation.SelectedCharacter = 0; }
 
@@ -26,6 +26,7 @@ public class NetworkTests : IDisposable {
         Host(1);
         Assert.True(Network.isServer);
         Assert.Equal(2, NetworkManager.instance.connectedPlayers);
+        Assert.Contains(Simulation.Drawn, d => d.text == "Leave");      // its texts, not their keys
         Game.Play("peer leave");
         Assert.Equal(1, NetworkManager.instance.connectedPlayers);
 
@@ -60,6 +61,11 @@ public class NetworkTests : IDisposable {
         Game.Play("click 68 721", "wait 0.1");
         Assert.False(Network.isClient);
         Assert.Equal("Main", Application.loadedLevelName);
+
+        // Back through the menus to the same host: the new lobby shows the map again.
+        Game.Play("send Multiplayer OnMouseDown", "wait 0.1", "send Mia OnMouseDown", "wait 2", "peer rpc NetworkManager ChangeLevelRPC SkyCity");
+        Assert.True(Network.isClient);
+        Assert.Equal("SkyCityIcon", NetworkSceneController.instance.mapImage.image.name);
     }
 
     [Fact]
@@ -86,12 +92,13 @@ public class NetworkTests : IDisposable {
     }
 
     [Fact]
-    public void TheServerStartsTheRaceOnlyWhenThePeersHaveLoaded() {
-        Host(2);
-        Game.Play("click 256 499", "click 512 307", "wait 0.5");
-        Assert.Equal("Town", Application.loadedLevelName);
+    public void TheServerWindowStartsTheLevelSteppedToAndTheRaceWaitsForTheClient() {
+        Host(1);
+        Game.Play("click 662 88", "click 782 88", "wait 0.5");
+        Assert.Equal("ChinaTown", Application.loadedLevelName);
         Assert.False(GlobalInformation.ReadyToStartRace);
         Assert.Null(SkateGameManager.Instance);
+        Assert.DoesNotContain(Simulation.Log, l => l.StartsWith("Exception"));
 
         Game.Play("peer rpc NetworkManager OnLoadComplete", "wait 0.1");
         Assert.True(GlobalInformation.ReadyToStartRace);
@@ -101,7 +108,7 @@ public class NetworkTests : IDisposable {
     [Fact]
     public void NetworkRaceRunsTheLocalRacerAndItsRPCs() {
         Host(1);
-        Game.Play("click 256 499", "click 512 307", "wait 6");
+        Game.Play("click 256 499", "click 512 307", "wait 0.5", "peer rpc NetworkManager OnLoadComplete", "wait 6");
         GameObject mine = GameObject.Find("Kai(Clone)Mine!");
         Assert.Same(mine.GetComponent<PlayerMove>(), SkateGameManager.Instance.racers[0]);
         Assert.Same(mine, mine.GetComponent<PlayerRemote>().localPlayer);
@@ -116,5 +123,22 @@ public class NetworkTests : IDisposable {
         Game.Play("peer rpc SkateGameManager(Clone) SendPosition Mia 10000", "peer rpc SkateGameManager(Clone) CharEndedRaceMP");
         Assert.Same(mine.GetComponent<PlayerMove>(), GlobalInformation.positionInTrack[1]);
         Assert.Equal(1, SkateGameManager.Instance.charsThatEndedRace);
+    }
+
+    [Fact]
+    public void AClientRidesItsOwnRacerOnTheManagerThatTheServerSpawns() {
+        Game.Start("NetworkTest");
+        Simulation.AddHost("Ana", 1, 3);
+        Game.Play("wait 2", "peer rpc NetworkManager StartLevel SkyCity 1", "wait 0.5");
+        Assert.Equal("SkyCity", Application.loadedLevelName);
+        Assert.Contains("OnLoadComplete() to Server", Simulation.SentRPCs);
+
+        Game.Play("peer instantiate SkateGameManager", "peer rpc NetworkManager StartLevelNow", "wait 3");
+        Assert.False(SkateGameManager.Instance.networkView.isMine);
+        GameObject mine = GameObject.Find("Kai(Clone)Mine!");
+        Assert.Same(mine.GetComponent<PlayerMove>(), SkateGameManager.Instance.racers[0]);
+        Assert.True(mine.transform.position.z > 20f);
+        Assert.Contains(Simulation.SentRPCs, c => c.StartsWith("SyncTransformMP("));
+        Assert.DoesNotContain(Simulation.Log, l => l.StartsWith("Exception"));
     }
 }
