@@ -1,6 +1,6 @@
 // The board mode scene of the example: Level_test. A rider with BoardSimulator stands at the edge of
-// a ledge, beside a rock and a rail; TouchManager's page MAIN_GUI holds the touch controls (laid out on its
-// 1920 x 1080 reference, placed by fractions of the screen or flush with its borders); a
+// a ledge, beside a rock and a rail; TouchManager's page MAIN_GUI holds the touch controls (laid out
+// on its 1920 x 1080 reference, placed by fractions of the screen or flush with its borders); a
 // StrafeDetector reads the pointer and the tilt; a small switches window turns the debug panel and
 // the tilt mode on and off. BoardReport prints what the mode reports, as a player would see it.
 using System.Collections.Generic;

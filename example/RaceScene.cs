@@ -1,7 +1,7 @@
 // The race level scene of the example (every race level name builds it): a straight track of three
 // lanes tagged MainTrack, the SinglePlayerManager with the SkateGameManager prefab (racers, music,
-// camera, the InputManager that reads the manager every frame), the grind minigame, the HalfPipe with its lap textures and a HUD window
-// with the pause button.
+// camera, the InputManager that reads the manager every frame), the grind minigame, the HalfPipe
+// with its lap textures and a HUD window with the pause button.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;

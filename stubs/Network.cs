@@ -191,6 +191,11 @@ public static class Network {
         if (enabled) s_sendingDisabled.Remove(group); else s_sendingDisabled.Add(group);
     }
 
+    /// <summary>Takes what a peer sent: run now, or in order once the message queue runs again.</summary>
+    internal static void Receive(Action message) {
+        if (s_queueRunning) message(); else s_incoming.Add(message);
+    }
+
     /// <summary>Sends a network message to every script of the scene.</summary>
     internal static void Tell(string message, object value) {
         foreach (MonoBehaviour b in Simulation.LiveBehaviours())
@@ -261,8 +266,7 @@ public static partial class Simulation {
     public static bool PeerRPC(string objectName, string method, params object[] args) {
         NetworkView view = GameObject.Find(objectName)?.GetComponent<NetworkView>();
         if (view == null || (!Network.isServer && !Network.isClient)) return false;
-        Action call = () => { if (view) view.Invoke(method, args ?? new object[0]); };
-        if (Network.isMessageQueueRunning) call(); else Network.s_incoming.Add(call);
+        Network.Receive(() => { if (view) view.Invoke(method, args ?? new object[0]); });
         return true;
     }
 
@@ -273,8 +277,7 @@ public static partial class Simulation {
         GameObject prefab = s_objects.LastOrDefault(g => g.m_prefab && !g.m_destroyed && g.name == prefabName);
         if (prefab == null || Network.s_connections.Count == 0) return false;
         int owner = Network.s_connections[Network.s_connections.Count - 1].m_index;
-        Action spawn = () => Network.Instantiate(prefab, Vector3.zero, Quaternion.identity, 0, owner);
-        if (Network.isMessageQueueRunning) spawn(); else Network.s_incoming.Add(spawn);
+        Network.Receive(() => Network.Instantiate(prefab, Vector3.zero, Quaternion.identity, 0, owner));
         return true;
     }
 
