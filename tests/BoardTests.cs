@@ -117,14 +117,6 @@ public class BoardTests {
     }
 
     [Fact]
-    public void StrafeDetectorReportsAClickAndAStrafeToEachSide() {
-        Ride();
-        Simulation.Log.Clear();
-        Game.Play("click 512 400", "swipe 512 400 650 400", "swipe 512 400 370 400");
-        Assert.Equal(new[] { "strafe: click", "strafe: right", "strafe: left" }, Simulation.Log.Where(l => l.StartsWith("strafe")));
-    }
-
-    [Fact]
     public void PadPositionComesFromThePointerAndAMissedPressMovesThePad() {
         Ride();
         Game.Play("mouse 154 230", "press", "mouse 221 196");
@@ -150,11 +142,14 @@ public class BoardTests {
     }
 
     [Fact]
-    public void StrafesFireOneDirectionPerPressRightFirstAndEdgeBandsAreButtons() {
+    public void StrafeDetectorReportsAClickAndOneDirectionPerPressRightFirstAndEdgeBandsAreButtons() {
         Ride();
         Simulation.Log.Clear();
-        Game.Play("swipe 512 300 700 500", "swipe 512 300 512 500", "swipe 512 450 512 250");
-        Assert.Equal(new[] { "strafe: right", "strafe: up", "strafe: down" }, Simulation.Log.Where(l => l.StartsWith("strafe")));
+        Game.Play("click 512 400", "swipe 512 400 650 400", "swipe 512 400 370 400",
+                  "swipe 512 300 700 500", "swipe 512 300 512 500", "swipe 512 450 512 250");
+        Assert.Equal(new[] { "strafe: click", "strafe: right", "strafe: left", "strafe: right", "strafe: up", "strafe: down" },
+                     Simulation.Log.Where(l => l.StartsWith("strafe")));
+        Simulation.Log.Clear();
         Game.Play("mouse 100 740", "press");             // a corner counts as the side
         Assert.True(StrafeDetector.sxPressed && !StrafeDetector.upPressed);
         Game.Play("release", "mouse 300 740", "press");

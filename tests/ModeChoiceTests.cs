@@ -2,22 +2,15 @@ using UnityEngine;
 using Xunit;
 
 public class ModeChoiceTests {
-    [Fact]
-    public void SinglePlayerLoadsLevelSelection() {
+    [Theory]
+    [InlineData("\"Single player\"", "LevelSelection", true)]       // ready to start the race
+    [InlineData("Multiplayer", "CharacterSelection", false)]          // not ready: the server starts it
+    public void AModeChoiceSetsTheModeAndLoadsItsMenu(string choice, string menu, bool singlePlayer) {
         Game.Start("Main");
-        Game.Play("send \"Single player\" OnMouseDown", "wait 0.1");
-        Assert.Equal("LevelSelection", Application.loadedLevelName);
-        Assert.True(GlobalInformation.SinglePlayer);
-        Assert.True(GlobalInformation.ReadyToStartRace);
-    }
-
-    [Fact]
-    public void MultiplayerLoadsCharacterSelectionNotReady() {
-        Game.Start("Main");
-        Game.Play("send Multiplayer OnMouseDown", "wait 0.1");
-        Assert.Equal("CharacterSelection", Application.loadedLevelName);
-        Assert.False(GlobalInformation.SinglePlayer);
-        Assert.False(GlobalInformation.ReadyToStartRace);
+        Game.Play("send " + choice + " OnMouseDown", "wait 0.1");
+        Assert.Equal(menu, Application.loadedLevelName);
+        Assert.Equal(singlePlayer, GlobalInformation.SinglePlayer);
+        Assert.Equal(singlePlayer, GlobalInformation.ReadyToStartRace);
     }
 
     [Fact]
