@@ -496,16 +496,16 @@ public class BoardSimulator : MonoBehaviour
 		// zero.
 		if(status.grind) {
 			if(grindEndArea) {
-				if(grindSxButt.swipeDirection == TouchManager.Tilt.UP) {
+				if(touchMan != null && grindSxButt.swipeDirection == TouchManager.Tilt.UP) {
 					swipedSx = true;
 				} 
-				if(grindDxButt.swipeDirection == TouchManager.Tilt.UP) {
+				if(touchMan != null && grindDxButt.swipeDirection == TouchManager.Tilt.UP) {
 					swipedDx = true;
 				}
 			} else {
-				if (grindSxButt.isPressed) {
+				if (touchMan != null && grindSxButt.isPressed) {
 					grindOfsX -= Time.deltaTime * GrindAdjustSpeed;
-				} else if (grindDxButt.isPressed) {
+				} else if (touchMan != null && grindDxButt.isPressed) {
 					grindOfsX += Time.deltaTime * GrindAdjustSpeed;
 				} else if (grindOfsX >= 0f) {
 					grindOfsX += Time.deltaTime * GrindDriftSpeed;
@@ -514,7 +514,8 @@ public class BoardSimulator : MonoBehaviour
 				}
 				// Cursor moves 0.1 screen widths per offset unit from centre; a fall comes at
 				// |offset| > 1, i.e. at 0.4 or 0.6.
-				grindCursor.virtualPosition.x = 0.5f + grindOfsX * 0.1f;
+				if (touchMan != null)
+					grindCursor.virtualPosition.x = 0.5f + grindOfsX * 0.1f;
 			}
 		}
 		
@@ -523,6 +524,9 @@ public class BoardSimulator : MonoBehaviour
 			status.isUp = true;
 			inputHoriz = 0f;
 			
+			// Without a touch manager there are no buttons to show.
+			if (touchMan == null)
+				return;
 			if (tiltMode) {
 				padButt.isActive = false;
 				grindSxButt.isActive = grindEndArea;
@@ -548,6 +552,8 @@ public class BoardSimulator : MonoBehaviour
 			inputHoriz = 0f;
 			
 			// disable touch buttons
+			if (touchMan == null)
+				return;
 			padButt.isActive = false;
 			grindSxButt.isActive = false;
 			grindDxButt.isActive = false;
@@ -633,8 +639,8 @@ public class BoardSimulator : MonoBehaviour
 			}
 		} else {
 
-			// via Keyboard
-			if (Input.GetKey(KeyCode.Escape)){
+			// via Keyboard: after the intro, each press of Escape pauses or resumes.
+			if (Input.GetKeyDown(KeyCode.Escape)){
 				
 				if (waitIntro || waitEnding) {
 					waitIntro = false;
@@ -644,7 +650,7 @@ public class BoardSimulator : MonoBehaviour
 					fadeDelay = FADE_TIME;
 					introDelay = FADE_TIME;
 				} else if (introDelay == 0f) {
-					pauseGame = true;
+					pauseGame = !pauseGame;
 					isUtilityPressed = true;
 				}
 			}
@@ -837,7 +843,7 @@ public class BoardSimulator : MonoBehaviour
 				
 				// At the rail end the rider falls unless both grind buttons are held or both were
 				// swiped up in the end area.
-				if (grindSxButt.isPressed && grindDxButt.isPressed)
+				if (touchMan != null && grindSxButt.isPressed && grindDxButt.isPressed)
 					status.fall = false; // agility
 				else if (swipedSx && swipedDx)
 					status.fall = false; // agility

@@ -121,7 +121,7 @@ public class ObstacleGenerator : MonoBehaviour
                         // Take out the last prefab while picking so the same obstacle is not
                         // spawned twice in a row. It is then put back at the end of the list.
                         spawnableObject.Remove(lastSpawn);
-                        GameObject spawnedObstacle = spawnableObject[Random.Range(0, spawnableObject.Count - 1)];
+                        GameObject spawnedObstacle = spawnableObject[Random.Range(0, spawnableObject.Count)];
 
                         obstacle = GlobalInformation.SinglePlayer? Instantiate(spawnedObstacle, v1, spawnedObstacle.transform.rotation) as GameObject:Network.Instantiate(spawnedObstacle, v1, spawnedObstacle.transform.rotation, 0) as GameObject;
 
@@ -139,7 +139,7 @@ public class ObstacleGenerator : MonoBehaviour
                     //Randomize collectible
                     if (spawnableCollectibles.Count > 0)
                     {
-                        GameObject spawnedCollectible = spawnableCollectibles[Random.Range(0, spawnableCollectibles.Count - 1)];
+                        GameObject spawnedCollectible = spawnableCollectibles[Random.Range(0, spawnableCollectibles.Count)];
 
                         // The collectible rides on the obstacle, 3.5 units above its origin in the
                         // obstacle's local space.
@@ -185,7 +185,7 @@ public class ObstacleGenerator : MonoBehaviour
 						return;
 					}
 
-                    GameObject spawnedObstacle = spawnableObject[Random.Range(0, spawnableObject.Count - 1)];
+                    GameObject spawnedObstacle = spawnableObject[Random.Range(0, spawnableObject.Count)];
 
                     obstacle = GlobalInformation.SinglePlayer ? Instantiate(spawnedObstacle, v1, spawnedObstacle.transform.rotation) as GameObject : Network.Instantiate(spawnedObstacle, v1, spawnedObstacle.transform.rotation, 0) as GameObject;
 

@@ -720,11 +720,6 @@ public class PlayerMove : MonoBehaviour {
                             if(idx == 1) {
                                 Debug.Log("It checks out");
                                 return true;
-                                }
-                        } else {
-                            if(idx == 0) {
-                                Debug.Log("It checks out");
-                                return true;
                             } else if(idx==0) {
                                 Debug.Log(name+"switcharooing left to right");
                                 GameObject tmp = FoeFightArea[1];
@@ -733,6 +728,11 @@ public class PlayerMove : MonoBehaviour {
                                 FoeFightArea[0] = tmp;
 
                                 return false;
+                            }
+                        } else {
+                            if(idx == 0) {
+                                Debug.Log("It checks out");
+                                return true;
                             }
                             else {
                                 Debug.Log(name+"switcharooing right to left");
@@ -2478,6 +2478,7 @@ public class PlayerMove : MonoBehaviour {
 				} else {
                     Debug.LogWarning("Do nothing "+gVect.z);
 					forkTake = false;
+					return;
 				}
 
                 //Fork Splined Curve
@@ -2862,9 +2863,9 @@ public class PlayerMove : MonoBehaviour {
                             SetSplineNext(trickSplineIn);
                             mySounds.PlaySound(Sounds.GrindingEnter, false, true);
 
-                            // The upper bound Count-1 is exclusive, so the last grind trick is
-                            // never picked from this side.
-                            trickCurr = trickGrind[UnityEngine.Random.Range(0,trickGrind.Count-1)];
+                            // Random.Range with ints excludes the upper bound, so every grind
+                            // trick can be picked here.
+                            trickCurr = trickGrind[UnityEngine.Random.Range(0,trickGrind.Count)];
                             PlayAnim(GetAnimationId(trickCurr.clipS));
 
                             grindSpeed= stats.grindSpeedModifier*speed;
@@ -3835,13 +3836,12 @@ public class PlayerMove : MonoBehaviour {
             //First condition is to swap trick
             if(trickCurr!=null && currentAnim == GetAnimationId(trickCurr.clipL)) {
                 // This picks a different trick for the next cycle: it removes the current one,
-                // picks among the rest (Count-1 is exclusive), then appends the current one at the
-                // end of the list.
+                // picks among the rest, then appends the current one at the end of the list.
                 if(trickGrind.Count>1) {
                     TrickStats b = trickCurr;
                     trickGrind.Remove(trickCurr);
 
-                    trickCurr = trickGrind[UnityEngine.Random.Range(0,trickGrind.Count-1)];
+                    trickCurr = trickGrind[UnityEngine.Random.Range(0,trickGrind.Count)];
 
                     trickGrind.Add(b);
                 }
@@ -4260,7 +4260,8 @@ public class PlayerMove : MonoBehaviour {
 		if(verboseLevel >= 2)
 			Debug.Log ("OnTriggerExit "+forkAllowedDirection);
 
-		SkateGameManager.Instance.ShowTurn(0);
+		if(!isAi)
+			SkateGameManager.Instance.ShowTurn(0);
 	}
 	#endregion
 

@@ -65,7 +65,7 @@ public class SimpleMovingAI : MonoBehaviour
             if (loopOneWay)
             {
                 // Reset
-                this.transform.position = v1;
+                this.transform.localPosition = v1;
             }
             else
             {

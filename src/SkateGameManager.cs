@@ -232,7 +232,7 @@ public class SkateGameManager : MonoBehaviour {
 		if ( GlobalInformation.SelectedCharacter >= 0 ) {
 			prefab = players[GlobalInformation.SelectedCharacter];
 		} else if ( racers[0] == null )
-			prefab = players[ Random.Range(0, players.Count - 1) ];
+			prefab = players[ Random.Range(0, players.Count) ];
 		else 
 			prefab = racers[0].gameObject;
 
@@ -615,7 +615,7 @@ public class SkateGameManager : MonoBehaviour {
 		if( GlobalInformation.SelectedCharacter >= 0 ) {
 			prefab = players[ charId ];
 		} else if ( racers[0] == null ) {
-			prefab = players[ Random.Range(0, players.Count - 1) ];
+			prefab = players[ Random.Range(0, players.Count) ];
 		} else 
 			prefab = racers[0].gameObject;
 

@@ -248,9 +248,10 @@ public class SkateMinigame : MonoBehaviour {
 	#endregion
 	
 	/// <summary>
-	/// Example: tiltFactor -0.2 gives path parameter 0.3.
+	/// Maps ±failValue onto the path's ends. Example: with failValue 0.7, tiltFactor -0.35 gives
+	/// path parameter 0.25.
 	/// </summary>
 	private float Normalize(){
-		return tiltFactor + 0.5f;
+		return Mathf.Clamp01(tiltFactor / (2f * failValue) + 0.5f);
 	}
 }

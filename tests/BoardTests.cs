@@ -52,7 +52,7 @@ public class BoardTests {
     }
 
     [Fact]
-    public void KeyboardModeSteersWithTheArrowKeysCrouchesWithSpaceAndBrakes() {
+    public void KeyboardModeSteersWithTheArrowKeysCrouchesWithSpaceBrakesAndEscapePausesAndResumes() {
         BoardSimulator.tiltMode = false;
         Game.Start("Level_test");
         Object.FindObjectOfType<BoardSimulator>().enableTouch = false;
@@ -62,6 +62,28 @@ public class BoardTests {
         Assert.False(Status.isUp);
         Game.Play("key Space up", "key DownArrow down");
         Assert.True(Status.brake);
+        Game.Play("key DownArrow up", "key Escape down", "key Escape up", "wait 0.3");
+        Assert.True(BoardSimulator.paused);
+        Game.Play("key Escape down", "key Escape up", "wait 0.1");
+        Assert.False(BoardSimulator.paused);
+    }
+
+    [Fact]
+    public void WithNoTouchManagerTheKeyboardRiderGrindsDriftsOffAndFallsWithoutErrors() {
+        BoardSimulator.tiltMode = false;
+        Game.Start("Level_test");
+        GameObject rider = GameObject.Find("Rider");
+        Object.DestroyImmediate(Touch.gameObject);
+        Object.DestroyImmediate(rider.GetComponent<BoardSimulator>());
+        rider.AddComponent<BoardSimulator>();          // keyboard mode, finding no touch buttons
+        Game.Play("key Space down", "key Space up", "wait 2.5");
+        rider.transform.position = new Vector3(-5, 0.1f, -9);
+        Game.Play("wait 0.1");
+        Assert.True(Status.grind);
+        Game.Play("wait 2.5");
+        Assert.True(Status.fall);
+        Assert.True(rider.transform.position.z < 8f);   // off by the drift, before the rail's end
+        Assert.DoesNotContain(Simulation.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

@@ -59,11 +59,14 @@ public class RaceFeatureTests {
     }
 
     [Fact]
-    public void GrindFailsOnlyPastTheFailValue() {
+    public void NeedleSpansTheFailRangeAndTheGrindFailsOnlyPastIt() {
         PlayerMove player = Race();
         SkateMinigame game = Object.FindObjectOfType<SkateMinigame>();
         Put(player, F.Rails - 5);
         Game.Play("swipe 460 400 400 400", "wait 0.2");
+        game.tiltFactor = 0.5f;
+        Simulation.Step();
+        Assert.InRange(Simulation.Drawn.Single(d => d.text == "Needle").rect.center.x, 0.55f * Screen.width, 0.59f * Screen.width);  // path ends at 0.6
         game.tiltFactor = game.failValue;
         game.UpdateGame(0f);
         Assert.True(player.IsInTrickMode());
@@ -202,6 +205,31 @@ public class RaceFeatureTests {
         Game.Play("wait 1");
         Assert.NotEqual(before, mover.position);
         Assert.InRange(mover.position.x, -2f, 2f);
+
+        GameObject oneWay = new GameObject("One way");
+        oneWay.transform.parent = new GameObject("Raised").transform;
+        oneWay.transform.parent.position = Vector3.up * 50;
+        SimpleMovingAI run = oneWay.AddComponent<SimpleMovingAI>();
+        run.v2 = Vector3.right * 2; run.Speed = 1f; run.loopOneWay = true;
+        Game.Play("wait 2.5");                  // past the end of the run: back to its start, and on
+        Assert.Equal(50f, oneWay.transform.position.y);
+        Assert.InRange(oneWay.transform.localPosition.x, 0.1f, 2f);
+    }
+
+    [Fact]
+    public void GeneratorsPickEveryPrefabAndCollectible() {
+        Race();
+        ObstacleGenerator oncoming = GameObject.Find("Oncoming cars").GetComponent<ObstacleGenerator>();
+        ObstacleGenerator crossing = GameObject.Find("Crossing cars").GetComponent<ObstacleGenerator>();
+        crossing.spawnableObject.Add(Simulation.MarkPrefab(new GameObject("Other car")));
+        oncoming.spawnableCollectibles.Add(Simulation.MarkPrefab(new GameObject("Other coin")));
+        oncoming.spawnTimeMax = crossing.spawnTimeMax = 0.2f;
+        Game.Play("wait 5");
+        ObstacleAI[] spawned = Object.FindObjectsOfType<ObstacleAI>();
+        Assert.Equal(new[] { "Crossing car(Clone)", "Other car(Clone)" },
+                     spawned.Where(o => o.movementMode == ObstacleAI.ObstacleMovement.FOLLOW_LINE).Select(o => o.name).Distinct().OrderBy(n => n));
+        Assert.Equal(new[] { "Car coin(Clone)", "Other coin(Clone)" },
+                     spawned.Where(o => o.spline != null).Select(o => o.transform.GetChild(0).name).Distinct().OrderBy(n => n));
     }
 
     [Fact]
