@@ -235,8 +235,9 @@ public class InputManager : MonoBehaviour
 
 			
 		}
-		// On release a drag can still report a swipe; a press that never became a drag reports
-		// release instead.
+		// A press that never became a drag reports release, unless it ends past a swipe threshold:
+		// the vertical one (1% of the screen height) is below the drag's 20 pixels, so a short
+		// flick up or down is still a swipe. A drag can still report a swipe too.
 		if ( isMouseUp() )
 		{
 			if ( !mouseDrag )

@@ -121,7 +121,7 @@ public class NetworkManager : MonoBehaviour {
 	
 	private void OnGUI() {
         // Called every OnGUI pass, so bufferCounter grows several times per frame; StartLevel is
-        // sent only at exactly the third call.
+        // sent at exactly the third call, and Buffer then waits for the next Start.
         if (Network.isServer && !levelStarted && checkBuffer) {
 			Buffer();
 		}
@@ -134,6 +134,9 @@ public class NetworkManager : MonoBehaviour {
             bufferCounter++;
             if (bufferCounter == 3)
             {
+                // Counted afresh for the next level chosen in this session.
+                bufferCounter = 0;
+                checkBuffer = false;
                 if (Network.isServer)
                 {
                     // Old buffered RPCs in both groups are cleared first so late joiners do not

@@ -171,8 +171,10 @@ public class StrafeDetector : MonoBehaviour {
             updatePos(pos.x, pos.y);
             focus = false;
         }
+        // A drag is no click: clicked is dropped with moved, before the click timer in Update.
         if (moved) {
             moved = false;
+            clicked = false;
             if (strafeEnd != null) strafeEnd(pos.x - startX, pos.y - startY);
         }
     }

@@ -419,6 +419,8 @@ public class TouchManager : MonoBehaviour {
             if (!butt.isButton) {
                 continue;
             }
+            // As in CheckButtonsMulti, a swipe holds only for the frames that the drag is up.
+            butt.swipeDirection = Tilt.NONE;
 
             // In tilt mode, buttons with a tilt direction follow the accelerometer (±0.25 from
             // neutral) and ignore the pointer.
@@ -475,6 +477,7 @@ public class TouchManager : MonoBehaviour {
         float knobSize = (float)Screen.width / RefDimX;
         
         anyClick = false;
+        List<MenuManagerItem> toggled = new List<MenuManagerItem>();
         
         // Every frame starts with all momentary buttons released. Any touch still resting on a
         // button presses it again below.
@@ -519,14 +522,17 @@ public class TouchManager : MonoBehaviour {
                 }
                 
                 // A button already pressed by an earlier touch this frame is skipped, so two
-                // fingers on it do not handle it twice.
-                if (!butt.isPressed)
+                // fingers on it do not handle it twice. A toggle keeps isPressed across frames, so
+                // it is skipped only once a touch has flipped it this frame.
+                if (butt.isToggle ? !toggled.Contains(butt) : !butt.isPressed)
                 if (butt.hitTesting.Contains(pointer))
                 {
                     if (butt.isToggle)
                     {
-                        if (clickNew)
+                        if (clickNew) {
                             butt.isPressed = !butt.isPressed;
+                            toggled.Add(butt);
+                        }
                     } else
                         butt.isPressed = true;
                     if (clickNew)

@@ -117,7 +117,7 @@ public class BoardTests {
     }
 
     [Fact]
-    public void PadPositionComesFromThePointerAndAMissedPressMovesThePad() {
+    public void PadPositionAndASwipeUpComeFromThePointerAndAMissedPressMovesThePad() {
         Ride();
         Game.Play("mouse 154 230", "press", "mouse 221 196");
         Assert.InRange(Touch.GetPadPos().x, 0.98f, 1.02f);
@@ -126,6 +126,10 @@ public class BoardTests {
         Assert.Equal(Vector2.zero, Touch.GetPadPos());
         Game.Play("click 512 384");
         Assert.Equal(new Vector2(0.5f, 0.5f), Button(Id.BUTTON_PAD).virtualPosition.position);
+        Game.Play("mouse 870 5", "press", "mouse 870 80");
+        Assert.Equal(TouchManager.Tilt.UP, Button(Id.BUTTON_BOOST).swipeDirection);
+        Game.Play("release");
+        Assert.Equal(TouchManager.Tilt.NONE, Button(Id.BUTTON_BOOST).swipeDirection);
     }
 
     [Fact]
@@ -139,6 +143,8 @@ public class BoardTests {
         Simulation.SetTouch(2, 1000, 745, TouchPhase.Began);
         Simulation.Step();
         Assert.True(Button(Id.BUTTON_PAUSE).isPressed);
+        Game.Play("touch 1 300 300 Moved", "touch 2 998 742 Ended", "touch 2 998 742 Began");
+        Assert.False(Button(Id.BUTTON_PAUSE).isPressed);     // a tap while another finger rests
     }
 
     [Fact]
@@ -146,8 +152,9 @@ public class BoardTests {
         Ride();
         Simulation.Log.Clear();
         Game.Play("click 512 400", "swipe 512 400 650 400", "swipe 512 400 370 400",
-                  "swipe 512 300 700 500", "swipe 512 300 512 500", "swipe 512 450 512 250");
-        Assert.Equal(new[] { "strafe: click", "strafe: right", "strafe: left", "strafe: right", "strafe: up", "strafe: down" },
+                  "swipe 512 300 700 500", "swipe 512 300 512 500", "swipe 512 450 512 250",
+                  "mouse 512 400", "press", "mouse 650 400", "release", "wait 0.2");     // a quick drag: no click
+        Assert.Equal(new[] { "strafe: click", "strafe: right", "strafe: left", "strafe: right", "strafe: up", "strafe: down", "strafe: right" },
                      Simulation.Log.Where(l => l.StartsWith("strafe")));
         Simulation.Log.Clear();
         Game.Play("mouse 100 740", "press");             // a corner counts as the side

@@ -89,6 +89,18 @@ public class NetworkTests : IDisposable {
         Assert.Equal("Town", Application.loadedLevelName);
         Assert.Equal("StartLevel(Town, 1)", Simulation.BufferedRPCs.First());
         Assert.DoesNotContain(Simulation.BufferedRPCs, c => c.StartsWith("PlayerCounter") || c.StartsWith("ChangeLevelRPC"));
+
+        // The race starts; back in a menu (the client's load reported too), the host picks a second level.
+        Game.Play("peer rpc NetworkManager OnLoadComplete", "wait 0.1");
+        Assert.True(GlobalInformation.ReadyToStartRace);
+        Application.LoadLevel("LevelSelection");
+        Game.Play("wait 0.1", "peer rpc NetworkManager OnLoadComplete");
+        Menu.Click("<");
+        Menu.Click("Select");
+        Menu.Click("Play");
+        Game.Play("wait 0.2");
+        Assert.Equal("Country", Application.loadedLevelName);
+        Assert.Equal("StartLevel(Country, 2)", Simulation.BufferedRPCs.First());
     }
 
     [Fact]
