@@ -14,7 +14,7 @@ public class AnimationFamilyHelper : MonoBehaviour
 	{
 		for(i = 0; i < tester.families.Count; i++)
 		{
-			tester.families[i].name = tester.families[i].thisAnim.name;
+			tester.families[i].name = tester.families[i].thisAnim != null ? tester.families[i].thisAnim.name : null;
 			// random is only ever set to true here, never back to false.
 			if (tester.families[i].nextAnim.Length > 1)
 			{

@@ -53,7 +53,7 @@ public class AnimationTester : MonoBehaviour
         }
     	
         lastPlayed = animList[0];
-        nextPlayed = animList[0];
+        nextPlayed = null;
 
         // 50 pixels per button, matching the height of buttonRect.
         fSize = animList.Count * 50;
@@ -73,9 +73,9 @@ public class AnimationTester : MonoBehaviour
 
         timer += Time.deltaTime;
 
-        // A new choice crossfades at once and restarts the clip timer. Otherwise the follow-up is
-        // chosen once the current clip's length has passed.
-        if (nextPlayed != lastPlayed)
+        // A new choice, even of the clip already playing, crossfades at once and restarts the clip
+        // and its timer. Otherwise the follow-up is chosen once the current clip's length has passed.
+        if (nextPlayed != null)
         {
             if (wantDelay)
             {
@@ -86,8 +86,10 @@ public class AnimationTester : MonoBehaviour
                 animation.CrossFade(nextPlayed);
             }
             lastPlayed = nextPlayed;
+            nextPlayed = null;
             timer = 0.0f;
             maxTimer = animation[lastPlayed].length;
+            animation[lastPlayed].time = 0.0f;
         }
         else
         {
@@ -124,7 +126,7 @@ public class AnimationTester : MonoBehaviour
     {
         family = families.Find(f => f.name == curr);
         pointer = 0;
-        if (family != null)
+        if (family != null && family.nextAnim.Length > 0)
         {
             if (family.random)
             {
@@ -134,8 +136,9 @@ public class AnimationTester : MonoBehaviour
             }
             return family.nextAnim[pointer].name;
         }
-        // Without a family for the current clip, warn and fall back to "Run".
+        // Without a family with a next clip, warn and fall back to "Run", or replay the current
+        // clip when there is no "Run".
         Debug.LogWarning(error);
-        return "Run";
+        return animation["Run"] != null ? "Run" : curr;
     }
 }

@@ -252,10 +252,11 @@ public class FacebookAndroidUseExample : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only the user-info and auth flags are reset here.
+    /// The user-info, friends and auth flags are reset here.
     /// </summary>
     public void LogOut() {
         IsUserInfoLoaded = false;
+        IsFrindsInfoLoaded = false;
         IsAuntifivated = false;
         SA_Singleton<SPFacebook>.instance.Logout();
     }

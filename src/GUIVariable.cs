@@ -49,9 +49,9 @@ public class GUIVariableBase<T> : ScriptableObject, GUIIDescriptable
 				m_data.m_value = value;
 			}
 			if (m_persistent) {
-				// Stored as text through ToString and parsed back by Convert.ChangeType, so T must
-				// round-trip through its string form.
-				PlayerPrefs.SetString(FullName, value.ToString());
+				// Stored as text through Convert.ToString (null as empty text) and parsed back by
+				// Convert.ChangeType, so T must round-trip through its string form.
+				PlayerPrefs.SetString(FullName, Convert.ToString(value));
 			}
 		}
 	}

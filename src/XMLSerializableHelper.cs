@@ -12,19 +12,19 @@ using System.Xml;
 public class XMLSerializableHelper
 {
 	/// <summary>
-	/// Overwrites persistentDataPath/&lt;filename&gt;.xml. Any exception is caught and ignored, so
-	/// a failed save does not reach the caller.
+	/// Overwrites persistentDataPath/&lt;filename&gt;.xml. A failed save closes the file and throws
+	/// to the caller.
 	/// </summary>
 	public static void Write(object myObject, string filename)
 	{
-		
+		StreamWriter sw = null;
 		//Serialize and save to XML
 		try
 		{
 				// ".xml" is appended, so filename is passed without an extension.
 				string path = Application.persistentDataPath + "/" + filename + ".xml";
 				//create the file
-				StreamWriter sw = File.CreateText(path);
+				sw = File.CreateText(path);
 				
 				//write to it
 				sw.WriteLine(SerializeObject(myObject));
@@ -32,7 +32,7 @@ public class XMLSerializableHelper
 				//and close it
 				sw.Close();
 		}
-		catch(System.Exception) {}
+		catch(System.Exception) { if(sw != null) sw.Close(); throw; }
 	}
 	
 	/// <summary>

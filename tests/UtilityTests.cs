@@ -162,6 +162,9 @@ public class UtilityTests {
         Game.Play("wait 1");                                                // HeelFlip has no family: back to Run
         Assert.True(anim.IsPlaying("Run"));
         Assert.Contains(Simulation.Log, l => l.Contains("Next Animation Not Found"));
+        tester.families.Add(new AnimationFamily { thisAnim = anim["Land"].clip, nextAnim = new AnimationClip[0] });
+        Game.Play("click 67 243", "wait 1");                                // "Land", whose family has no next clip yet: back to Run
+        Assert.True(anim.IsPlaying("Run"));
 
         Game.Play("swipe 67 100 200 700", "swipe 67 100 200 700", "swipe 67 100 200 700", "swipe 67 100 200 700");
         Assert.Equal(tester.animList.Skip(39), Simulation.Drawn.Where(d => d.kind == "button").Select(b => b.text));
