@@ -242,8 +242,8 @@ public class SkateGameManager : MonoBehaviour {
 		GameObject newPlayer;
 		// MULTIPLAYER - SPAWN CHARACTER PER PLAYER
 		if ( !GlobalInformation.SinglePlayer ) {
-			// Spawn and configure it
-			SpawnPlayer( GlobalInformation.SelectedCharacter );
+			// Spawn and configure it: the character picked above, so that the name below matches
+			SpawnPlayer( players.IndexOf(prefab) );
 			// In multiplayer the local character is found by name after spawning, so this name
 			// must match what the spawned instance is renamed to.
 			newPlayer = GameObject.Find(prefab.name + "(Clone)Mine!");
@@ -612,7 +612,7 @@ public class SkateGameManager : MonoBehaviour {
 		GameObject prefab;
 		
 		// Establish who will spawn on this client
-		if( GlobalInformation.SelectedCharacter >= 0 ) {
+		if( charId >= 0 ) {
 			prefab = players[ charId ];
 		} else if ( racers[0] == null ) {
 			prefab = players[ Random.Range(0, players.Count) ];

@@ -248,10 +248,10 @@ public class SkateMinigame : MonoBehaviour {
 	#endregion
 	
 	/// <summary>
-	/// Maps ±failValue onto the path's ends. Example: with failValue 0.7, tiltFactor -0.35 gives
-	/// path parameter 0.25.
+	/// Example: tiltFactor -0.2 gives path parameter 0.3. Held within the path, whose ends a tilt
+	/// of ±0.5 reaches before the grind fails at ±failValue.
 	/// </summary>
 	private float Normalize(){
-		return Mathf.Clamp01(tiltFactor / (2f * failValue) + 0.5f);
+		return Mathf.Clamp01(tiltFactor + 0.5f);
 	}
 }

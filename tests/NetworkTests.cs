@@ -106,6 +106,7 @@ public class NetworkTests : IDisposable {
     [Fact]
     public void TheServerWindowStartsTheLevelSteppedToAndTheRaceWaitsForTheClient() {
         Host(1);
+        GlobalInformation.SelectedCharacter = -1;                       // started with no character chosen
         Game.Play("click 662 88", "click 782 88", "wait 0.5");
         Assert.Equal("ChinaTown", Application.loadedLevelName);
         Assert.False(GlobalInformation.ReadyToStartRace);
@@ -114,7 +115,8 @@ public class NetworkTests : IDisposable {
 
         Game.Play("peer rpc NetworkManager OnLoadComplete", "wait 0.1");
         Assert.True(GlobalInformation.ReadyToStartRace);
-        Assert.NotNull(SkateGameManager.Instance);
+        Assert.NotNull(SkateGameManager.Instance.racers[0]);          // the random character that was spawned
+        Assert.DoesNotContain(Simulation.Log, l => l.StartsWith("Exception"));
     }
 
     [Fact]

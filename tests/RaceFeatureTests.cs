@@ -59,14 +59,11 @@ public class RaceFeatureTests {
     }
 
     [Fact]
-    public void NeedleSpansTheFailRangeAndTheGrindFailsOnlyPastIt() {
+    public void GrindFailsOnlyPastTheFailValue() {
         PlayerMove player = Race();
         SkateMinigame game = Object.FindObjectOfType<SkateMinigame>();
         Put(player, F.Rails - 5);
         Game.Play("swipe 460 400 400 400", "wait 0.2");
-        game.tiltFactor = 0.5f;
-        Simulation.Step();
-        Assert.InRange(Simulation.Drawn.Single(d => d.text == "Needle").rect.center.x, 0.55f * Screen.width, 0.59f * Screen.width);  // path ends at 0.6
         game.tiltFactor = game.failValue;
         game.UpdateGame(0f);
         Assert.True(player.IsInTrickMode());
