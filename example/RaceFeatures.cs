@@ -1,4 +1,4 @@
-// The race level's track features (jobs 17–21), placed by distance along the lanes of the track that
+// The race level's track features, placed by distance along the lanes of the track that
 // the race builder hands over: coins, a dropped barrel (ActivateObjectOnTime), rails with the grind
 // minigame's pad, a ramp, a fork, a boost pad, a slow zone, obstacles (standing, moving, spawned
 // along a lane and across the track) and the racers' fight areas.

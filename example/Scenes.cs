@@ -1,5 +1,5 @@
 // The example's scenes: what a person made in the editor, built in code. Each holds only what the
-// game's jobs need; art is a blank placeholder with a name and a size.
+// game needs; art is a blank placeholder with a name and a size.
 using UnityEngine;
 
 public static partial class Scenes {

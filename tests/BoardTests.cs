@@ -1,4 +1,4 @@
-// Board mode (scene Level_test): BoardSimulator (job 24), TouchManager (job 25), StrafeDetector (job 26).
+// Board mode (scene Level_test): BoardSimulator, TouchManager, StrafeDetector.
 // Screen 1024 x 768, mouse coordinates from the bottom left. On the touch page's 1920-wide reference
 // the pad's centre is at (154, 230), 68 px to its edge; boost at (870, 43), pause at (998, 742),
 // reset at (512, 742), the grind buttons at (51, 51) and (973, 51).

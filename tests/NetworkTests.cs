@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 27-29: the NetworkTest lobby and the network race, with simulated peers and hosts. Screen
+// The NetworkTest lobby and the network race, with simulated peers and hosts. Screen
 // points: carousel slots at y 499 (x 256, 512, 768), arrows at x 82 and 942, Start (512, 307),
 // Exit (68, 721), the server screen's next button (662, 88), Play (782, 88) and leave button (934, 723).
 public class NetworkTests : IDisposable {

@@ -1,4 +1,4 @@
-// The race level's track features as the game joins them (jobs 17-21): rails and the grind gauge,
+// The race level's track features as the game joins them: rails and the grind gauge,
 // boost, slow, ramp, fork and coins, crashes and fights, the AI rivals and the obstacles; and the
 // rules they rest on.
 using System.Linq;

@@ -1,4 +1,4 @@
-// The race level as the game joins it (jobs 14-16, 22, 23): start, control by swipes, laps and finish,
+// The race level as the game joins it: start, control by swipes, laps and finish,
 // pause and the camera; and the rules they rest on.
 using System.Linq;
 using UnityEngine;

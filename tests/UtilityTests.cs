@@ -1,4 +1,4 @@
-// Jobs 33-36: screen placement, effects, animation preview and editor drawing, run by the engine on
+// Screen placement, effects, animation preview and editor drawing, run by the engine on
 // the example's scenes or on small scenes of their own.
 using System.Collections.Generic;
 using System.Linq;
