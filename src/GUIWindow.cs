@@ -23,7 +23,7 @@ public class GUIWindow : MonoBehaviour, GUIIDescriptable {
     /// <summary>
     /// Fixed 1024x768 reference; Start widens it to match the background aspect.
     /// </summary>
-    private Rect m_panelNormalized = new Rect(0.0f, 0.0f, 1024.0f, 768.0f);
+    private Rect m_panelNormalized = new Rect(0.0f, 0.0f, 1024.0f, c_screenHeight);
     private Matrix4x4 m_matrix = Matrix4x4.identity;
 
     private Rect m_panel = new Rect();
