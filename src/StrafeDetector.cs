@@ -185,16 +185,16 @@ public class StrafeDetector : MonoBehaviour {
         tilt = Input.acceleration - beginTilt;
         if (!canProcess) return;
         Vector3 pos = Vector3.zero;
-        // newPressed holds the state from the previous frame. Comparing it with the current one
+        // wasPressed holds the state from the previous frame. Comparing it with the current one
         // gives the press and release edges.
-        bool newPressed = pressed;
+        bool wasPressed = pressed;
         pressed = Input.GetMouseButton(0);
         // Pixel coordinates are scaled to the reference size. Y still grows upward here, as
         // Input.mousePosition does.
         pos.x = Input.mousePosition.x / Screen.width * refDimX;
         pos.y = Input.mousePosition.y / Screen.height * refDimY;
 
-        if (pressed != newPressed) {
+        if (pressed != wasPressed) {
             if (pressed) // begin of event
                 onMouseBegin(pos);
             else
