@@ -120,10 +120,10 @@ public class InputManager : MonoBehaviour
 		dragDistance = 0;
 		for (int i = 0 ; i < touchList.Count-1 ; i++) {
 			// Get farthest point of the gesture (should exist a center and 2 points)
-			float tmpSqr = Vector2.Distance(touchList[0],touchList[i]);
-			if (tmpSqr > maxDistance) {
+			float distance = Vector2.Distance(touchList[0],touchList[i]);
+			if (distance > maxDistance) {
 				touchFar = touchList[i];
-				maxDistance = tmpSqr;
+				maxDistance = distance;
 			}
 			// Get normal vector between touch and center
 			Vector2 vector1 = touchList[i]-touchCenter;
