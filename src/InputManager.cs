@@ -302,8 +302,7 @@ public class InputManager : MonoBehaviour
 	}
 
 	public bool isMouseDown(){
-		bool b = true;
-		return ( ( mouseLast==false ) && ( mouseCurrent == b ) );
+		return ( ( mouseLast==false ) && ( mouseCurrent == true ) );
 	}
 
 	public bool isMouseDragged()
