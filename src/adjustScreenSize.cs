@@ -7,10 +7,10 @@ using UnityEngine;
 public class adjustScreenSize : MonoBehaviour {
 	public GameObject PortraitView;
 	public GameObject LandscapeView;
-	public float pOrigW = (float)353;
-	public float pOrigH = (float)530;
-	public float lOrigW = (float)795; 
-	public float lOrigH = (float)530;
+	public float pOrigW = 353f;
+	public float pOrigH = 530f;
+	public float lOrigW = 795f; 
+	public float lOrigH = 530f;
 	public bool amPortrait=true;
 	
   	private void ScaleToResolution()
@@ -18,8 +18,8 @@ public class adjustScreenSize : MonoBehaviour {
         Debug.Log("Screen size "  + Screen.width + " " + Screen.height);
 		// Portrait factors are short side / pOrigW and long side / pOrigH. For example, 720x1280
 		// gives about 2.04 horizontally and 2.42 vertically.
-		float scaleH = (Screen.width<Screen.height)? (float)Screen.width/pOrigW: (float)Screen.height/pOrigW;
-		float scaleV = (Screen.width<Screen.height)? (float)Screen.height/pOrigH: (float)Screen.width/pOrigH;
+		float scaleH = (Screen.width<Screen.height)? Screen.width/pOrigW: Screen.height/pOrigW;
+		float scaleV = (Screen.width<Screen.height)? Screen.height/pOrigH: Screen.width/pOrigH;
 		Debug.Log("PScale "  + scaleH + " " + scaleV);
 
 		// Without both roots, every GUIText and GUITexture in the scene gets the portrait factors.
@@ -62,8 +62,8 @@ public class adjustScreenSize : MonoBehaviour {
 			}		
 			// Landscape factors are long side / lOrigW and short side / lOrigH. For example,
 			// 1280x720 gives about 1.61 and 1.36.
-			scaleH = (Screen.width>Screen.height)? (float)Screen.width/lOrigW: (float)Screen.height/lOrigW;
-			scaleV = (Screen.width>Screen.height)? (float)Screen.height/lOrigH:(float)Screen.width/lOrigH;
+			scaleH = (Screen.width>Screen.height)? Screen.width/lOrigW: Screen.height/lOrigW;
+			scaleV = (Screen.width>Screen.height)? Screen.height/lOrigH:Screen.width/lOrigH;
 			Debug.Log("LScale "  + scaleH + " " + scaleV);
 			foreach ( GUIText gt in LandscapeView.GetComponentsInChildren<GUIText>())
 			{
