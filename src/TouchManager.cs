@@ -208,7 +208,7 @@ public class TouchManager : MonoBehaviour {
     }
 
     void Update() {
-        float knobSize = (float)Screen.width / RefDimX;
+        float knobSize = Screen.width / RefDimX;
         // Fonts scale with screen width. A 40 pt font becomes 20 on a 960-wide screen, truncated
         // to an int.
         menuItem.fontSize = (int)( menuItemFontSize * knobSize );
@@ -406,7 +406,7 @@ public class TouchManager : MonoBehaviour {
 
     void CheckButtons() {
         MenuManagerItem butt;
-        float knobSize = (float)Screen.width / RefDimX;
+        float knobSize = Screen.width / RefDimX;
         // action is true only on the frame the press starts.
         bool action = !clickOld  &&  clickNew;
         bool touched = false;
@@ -474,7 +474,7 @@ public class TouchManager : MonoBehaviour {
     void CheckButtonsMulti() {
         MenuManagerItem butt;
 
-        float knobSize = (float)Screen.width / RefDimX;
+        float knobSize = Screen.width / RefDimX;
         
         anyClick = false;
         List<MenuManagerItem> toggled = new List<MenuManagerItem>();
@@ -562,7 +562,7 @@ public class TouchManager : MonoBehaviour {
             if (butt.menuPage != menuPageCurr) {
                 continue;
             }
-            float knobSize = (float)Screen.width / RefDimX;
+            float knobSize = Screen.width / RefDimX;
             
             // virtualPosition x and y are fractions of the screen. Its width and height play other
             // roles below.
