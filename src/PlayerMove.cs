@@ -2452,9 +2452,7 @@ public class PlayerMove : MonoBehaviour {
                 //Fork Splined Curve
                 Vector3 gVectR = forkGameObjectRot.transform.InverseTransformPoint(transform.position);
                 
-                Vector3 gVectNew = new Vector3(gVectR.z+laneOffset,0,gVectR.z);
-                
-                gR = gVectNew;
+                gR = new Vector3(gVectR.z+laneOffset,0,gVectR.z);
 
                 // curveDeltaCenter is derived from vl, which is only reset to zero in Reset.
                 curveDeltaCenter = -(vl.z - 6+laneOffset);
@@ -2484,9 +2482,7 @@ public class PlayerMove : MonoBehaviour {
                 //Fork Splined Curve
                 Vector3 gVectR = forkGameObjectRot.transform.InverseTransformPoint(transform.position);
                 
-                Vector3 gVectNew = new Vector3(-gVectR.z+laneOffset,0,gVectR.z);
-                
-                gR = gVectNew;
+                gR = new Vector3(-gVectR.z+laneOffset,0,gVectR.z);
                 curveDeltaCenter = vl.z + 6 + laneOffset;
                 PlayAnim(Animations.TurnRight);
 
@@ -2950,8 +2946,7 @@ public class PlayerMove : MonoBehaviour {
 		mySounds.PlaySound(Sounds.PunchKO1, false, true);
 
 		float posMidSpline = spline.ConvertNormalizedParameterToDistance(1);
-		float distMid = (posMidSpline - position) / grindSpeed;
-		hitFloorTime = distMid;
+		hitFloorTime = (posMidSpline - position) / grindSpeed;
 
         if(hitFloorTime > stats.maxGrindFallTime) {
             hitFloorTime = stats.maxGrindFallTime;
