@@ -14,7 +14,7 @@ public class LoadingPlane : MonoBehaviour
 	{
 		// A second copy, such as one from reloading the scene holding this object, destroys itself
 		// so only one plane draws.
-		if ((bool)m_existingInstance)
+		if (m_existingInstance)
 		{
 			Destroy(gameObject);
 			return;
@@ -77,8 +77,8 @@ public class LoadingPlane : MonoBehaviour
 	/// </summary>
 	public static Rect SpriteToRect(Sprite sprite)
 	{
-		float x = 768f / ((Texture)sprite.texture).height;
+		float x = 768f / sprite.texture.height;
 		
-		return new Rect(sprite.rect.x * x, (((Texture)sprite.texture).height - sprite.rect.y -sprite.rect.height) * x, sprite.rect.width * x, sprite.rect.height * x);
+		return new Rect(sprite.rect.x * x, (sprite.texture.height - sprite.rect.y -sprite.rect.height) * x, sprite.rect.width * x, sprite.rect.height * x);
 	}   
 }
