@@ -88,10 +88,9 @@ public class SkateMinigame : MonoBehaviour {
 	}
 	
 	void UpdateRectPad(){
-		Vector3 point = Vector3.zero;
 		// Normalize maps tiltFactor onto pathForNeedle, so a tilt of 0 places the needle at path
 		// parameter 0.5.
-		point = iTween.PointOnPath(pathForNeedle, Normalize());
+		Vector3 point = iTween.PointOnPath(pathForNeedle, Normalize());
 		tsizePad = GUIStyleManager.Instance.imageStyle.CalcSize(new GUIContent(pad));
 		tsizePad.x = (int)(tsizePad.x * scale * GlobalInformation.RefDim);
 		tsizePad.y = (int)(tsizePad.y * scale * GlobalInformation.RefDim);
@@ -103,8 +102,7 @@ public class SkateMinigame : MonoBehaviour {
 	void UpdateDebug(){
 		// Draws the needle at sample points 0, 0.1, … along the path.
 		for(float time = 0; time<1; time+=0.1f){
-			Vector3 point = Vector3.zero;
-			point = iTween.PointOnPath(pathForNeedle, time);
+			Vector3 point = iTween.PointOnPath(pathForNeedle, time);
 			tsizePad = GUIStyleManager.Instance.imageStyle.CalcSize(new GUIContent(pad));
 			tsizePad.x = (int)(tsizePad.x * scale * GlobalInformation.RefDim);
 			tsizePad.y = (int)(tsizePad.y * scale * GlobalInformation.RefDim);
