@@ -54,8 +54,7 @@ public class TrackPiece : MonoBehaviour {
 		
 		if(spline == null) return;
 		
-		GameObject go = spline.gameObject;
-		Spline theSpline = go.GetComponent<Spline>();
+		Spline theSpline = spline.gameObject.GetComponent<Spline>();
 		
 		Gizmos.color = col;
 		DrawArrow(theSpline.splineNodesArray);
