@@ -433,14 +433,14 @@ public class SkateGameManager : MonoBehaviour {
 		List<float> positionList=new List<float> ();
 		List<string> nameList=new List<string> ();
 		bool passou=true;
-		foreach (string pos in positions.Keys) {
+		foreach (string racerName in positions.Keys) {
 			passou=true;
 			for(int i=0; i<positionList.Count; i++){
 				
-				if(positions[pos]>positionList[i]){
+				if(positions[racerName]>positionList[i]){
 				
-					positionList.Insert(i, positions[pos]);
-					nameList.Insert(i,pos);
+					positionList.Insert(i, positions[racerName]);
+					nameList.Insert(i,racerName);
 					passou=false;
 					break;
 				}
@@ -448,8 +448,8 @@ public class SkateGameManager : MonoBehaviour {
 			}
 			
 			if(passou){
-				positionList.Add (positions[pos]);
-				nameList.Add (pos);
+				positionList.Add (positions[racerName]);
+				nameList.Add (racerName);
 			
 			}
 		}
@@ -488,14 +488,14 @@ public class SkateGameManager : MonoBehaviour {
 		// This is an insertion sort into descending progress, so index 0 is the leader. Equal
 		// values keep the order the dictionary enumerates them in.
 		bool passou=true;
-		foreach (string pos in positions.Keys) {
+		foreach (string racerName in positions.Keys) {
 			passou=true;
 			for(int i=0; i<positionList.Count; i++){
 				
-				if(positions[pos]>positionList[i]){
+				if(positions[racerName]>positionList[i]){
 				
-					positionList.Insert(i, positions[pos]);
-					nameList.Insert(i,pos);
+					positionList.Insert(i, positions[racerName]);
+					nameList.Insert(i,racerName);
 					passou=false;
 					break;
 				}
@@ -503,8 +503,8 @@ public class SkateGameManager : MonoBehaviour {
 			}
 			
 			if(passou){
-				positionList.Add (positions[pos]);
-				nameList.Add (pos);
+				positionList.Add (positions[racerName]);
+				nameList.Add (racerName);
 			
 			}
 		}
