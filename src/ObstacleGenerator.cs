@@ -110,8 +110,8 @@ public class ObstacleGenerator : MonoBehaviour
 
 					// Skip spawning while the start point is in front of the camera, inside the
 					// viewport and nearer than 100 units, so obstacles never pop into view.
-					Vector3 pos2 = Camera.main.WorldToViewportPoint(v1);
-					if(pos2.x > 0.0f && pos2.x < 1.0f && pos2.y > 0.0f && pos2.y < 1.0f && pos2.z > 0.0f && pos2.z < 100.0f)
+					Vector3 viewportPos = Camera.main.WorldToViewportPoint(v1);
+					if(viewportPos.x > 0.0f && viewportPos.x < 1.0f && viewportPos.y > 0.0f && viewportPos.y < 1.0f && viewportPos.z > 0.0f && viewportPos.z < 100.0f)
 					{
 						return;
 					}
@@ -177,10 +177,10 @@ public class ObstacleGenerator : MonoBehaviour
                     Vector3 v1 = this.transform.TransformPoint(startingPoint);
                     Vector3 v2 = this.transform.TransformPoint(endingPooint);
 
-					Vector3 pos2 = Camera.main.WorldToViewportPoint(v1);
+					Vector3 viewportPos = Camera.main.WorldToViewportPoint(v1);
 					// Without a spline, skip when the start point is inside the viewport and a ray
 					// from the camera toward it hits a collider within its distance plus 10 units.
-					if(pos2.x > 0.0f && pos2.x < 1.0f && pos2.y > 0.0f && pos2.y < 1.0f && Physics.Raycast(Camera.main.transform.position, v1 - Camera.main.transform.position, Vector3.Distance(Camera.main.transform.position, v1) + 10.0f))
+					if(viewportPos.x > 0.0f && viewportPos.x < 1.0f && viewportPos.y > 0.0f && viewportPos.y < 1.0f && Physics.Raycast(Camera.main.transform.position, v1 - Camera.main.transform.position, Vector3.Distance(Camera.main.transform.position, v1) + 10.0f))
 					{
 						return;
 					}
