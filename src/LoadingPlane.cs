@@ -45,16 +45,16 @@ public class LoadingPlane : MonoBehaviour
 		
 		if (fitByHeight)
 		{
-			// Despite its name this is a height in pixels: with the numbers above on a 1080-tall
+			// This is a height in pixels: with the numbers above on a 1080-tall
 			// screen it is 1080*0.75/0.5625 = 1440, centred vertically so it overflows top and
 			// bottom.
-			int width = (int)(Screen.height * heightFactor / screenHeightFactor);
-			rect.Set(0.0f, (Screen.height - width) / 2, Screen.width, width);
+			int height = (int)(Screen.height * heightFactor / screenHeightFactor);
+			rect.Set(0.0f, (Screen.height - height) / 2, Screen.width, height);
 		}
 		else
 		{
-			int height = (int)(Screen.width * screenHeightFactor / heightFactor);
-			rect.Set((Screen.width - height) / 2, 0.0f, height, Screen.height);
+			int width = (int)(Screen.width * screenHeightFactor / heightFactor);
+			rect.Set((Screen.width - width) / 2, 0.0f, width, Screen.height);
 		}
 		return true;
 	}
