@@ -77,8 +77,8 @@ public class LoadingPlane : MonoBehaviour
 	/// </summary>
 	public static Rect SpriteToRect(Sprite sprite)
 	{
-		float x = 768f / sprite.texture.height;
+		float scale = 768f / sprite.texture.height;
 		
-		return new Rect(sprite.rect.x * x, (sprite.texture.height - sprite.rect.y -sprite.rect.height) * x, sprite.rect.width * x, sprite.rect.height * x);
+		return new Rect(sprite.rect.x * scale, (sprite.texture.height - sprite.rect.y -sprite.rect.height) * scale, sprite.rect.width * scale, sprite.rect.height * scale);
 	}   
 }
