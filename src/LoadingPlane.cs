@@ -14,7 +14,7 @@ public class LoadingPlane : MonoBehaviour
 	{
 		// A second copy, such as one from reloading the scene holding this object, destroys itself
 		// so only one plane draws.
-		if ((bool)m_existingInstance)
+		if (m_existingInstance)
 		{
 			Destroy(gameObject);
 			return;
@@ -45,16 +45,16 @@ public class LoadingPlane : MonoBehaviour
 		
 		if (fitByHeight)
 		{
-			// Despite its name this is a height in pixels: with the numbers above on a 1080-tall
+			// This is a height in pixels: with the numbers above on a 1080-tall
 			// screen it is 1080*0.75/0.5625 = 1440, centred vertically so it overflows top and
 			// bottom.
-			int width = (int)(Screen.height * heightFactor / screenHeightFactor);
-			rect.Set(0.0f, (Screen.height - width) / 2, Screen.width, width);
+			int height = (int)(Screen.height * heightFactor / screenHeightFactor);
+			rect.Set(0.0f, (Screen.height - height) / 2, Screen.width, height);
 		}
 		else
 		{
-			int height = (int)(Screen.width * screenHeightFactor / heightFactor);
-			rect.Set((Screen.width - height) / 2, 0.0f, height, Screen.height);
+			int width = (int)(Screen.width * screenHeightFactor / heightFactor);
+			rect.Set((Screen.width - width) / 2, 0.0f, width, Screen.height);
 		}
 		return true;
 	}
@@ -77,8 +77,8 @@ public class LoadingPlane : MonoBehaviour
 	/// </summary>
 	public static Rect SpriteToRect(Sprite sprite)
 	{
-		float x = 768f / ((Texture)sprite.texture).height;
+		float scale = 768f / sprite.texture.height;
 		
-		return new Rect(sprite.rect.x * x, (((Texture)sprite.texture).height - sprite.rect.y -sprite.rect.height) * x, sprite.rect.width * x, sprite.rect.height * x);
+		return new Rect(sprite.rect.x * scale, (sprite.texture.height - sprite.rect.y -sprite.rect.height) * scale, sprite.rect.width * scale, sprite.rect.height * scale);
 	}   
 }
