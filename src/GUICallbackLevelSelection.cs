@@ -8,7 +8,7 @@ public class GUICallbackLevelSelection : GUICallbackBase, IDescriptable
 		get { return "Change Selected Level"; }
 	}
 	
-	void ChangeDifficulty()
+	void ChangeSelectedLevel()
 	{
 	
 				// Stores the name of the level at the selection pointer. In multiplayer the
@@ -28,6 +28,6 @@ public class GUICallbackLevelSelection : GUICallbackBase, IDescriptable
 
 	public override void OnCallback(Component sender, string name)
 	{
-		ChangeDifficulty();
+		ChangeSelectedLevel();
 	}
 }

@@ -40,15 +40,15 @@ public class GUILoadingPlane : MonoBehaviour {
         float scrDist = (float)Screen.height / (float)Screen.width;
 
         if (fitByHeight) { 
-            // Despite its name this is a height: full screen width, vertically centred. On a 16:9
+            // The height: full screen width, vertically centred. On a 16:9
             // 1920x1080 screen with a 4:3 image it gives 1080*0.75/0.5625 = 1440.
-            int width = (int)(Screen.height * imgDist / scrDist);
-            rect.Set(0, (Screen.height - width) / 2, Screen.width, width);
+            int height = (int)(Screen.height * imgDist / scrDist);
+            rect.Set(0, (Screen.height - height) / 2, Screen.width, height);
         } else { 
-            // Despite its name this is a width: full screen height, horizontally centred. Same
+            // The width: full screen height, horizontally centred. Same
             // example: 1920*0.5625/0.75 = 1440 wide, offset 240.
-            int height = (int)(Screen.width * scrDist / imgDist);
-            rect.Set((Screen.width - height) / 2, 0, height, Screen.height);
+            int width = (int)(Screen.width * scrDist / imgDist);
+            rect.Set((Screen.width - width) / 2, 0, width, Screen.height);
         }
 
         return true;
